@@ -651,7 +651,7 @@ namespace test.GameComponents
                     tempList.Add(p.Key);
                 }
                 // remove the default player
-                tempList.Remove("Rowan");
+                tempList.Remove("Alan");
 
 
                 // based on what direction player is facing

@@ -97,7 +97,7 @@ namespace test.GameScreens
         public static Dictionary<String, Tuple3<String, String, String>> moveDictionary; 
 
         //A dictionary to store animation info: The animation name key maps to a tuple object; (name, number of frames)
-        public static Dictionary<String, GameComponents.Tuple<String, int>> animationDictionary;
+        public static Dictionary<String, Tuple<String, int>> animationDictionary;
 
         private Game game;
         private BackgroundComponent background;
@@ -155,7 +155,7 @@ namespace test.GameScreens
 
             monsterPositionList = new List<List<Vector2>>();
             moveDictionary = new Dictionary<string, Tuple3<string, string, string>>();
-            animationDictionary = new Dictionary<string, GameComponents.Tuple<string, int>>();
+            animationDictionary = new Dictionary<string, Tuple<string, int>>();
 
             //Load the spawn-points onto 3D lists.
             loadMonsterPositions();
@@ -234,7 +234,7 @@ namespace test.GameScreens
 
             foreach (AnimationData ad in animationList)
             {
-                animationDictionary.Add(ad.Name, new GameComponents.Tuple<String, int> (ad.Name, (int) ad.NumFrames));
+                animationDictionary.Add(ad.Name, new Tuple<String, int> (ad.Name, (int) ad.NumFrames));
             }
 
             spriteFont = Content.Load<SpriteFont>(@"Fonts\dialogueFont");

@@ -8,9 +8,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using test.TileEngine;
-using test.Map;
-using test.Sprites;
-using test.Collisions;
 using test.MenuScreens;
 using test.GameComponents;
 

@@ -79,7 +79,7 @@ namespace test.MenuScreens
         {
             // Input is taken only while the shop shows its main choice and no fade is running, so
             // one press cannot act twice during a transition.
-            if (GameScreens.ShopMenuScreen.menuStatus == GameScreens.ShopMenuScreen.MenuType.Main &&
+            if (GameScreens.ShopMenuScreen.menuStatus == GameScreens.ShopMenuScreen.MenuType.BuySell &&
                 !GameScreens.ShopMenuScreen.screenFader.IsFadeOut && !GameScreens.ShopMenuScreen.screenFader.IsFadeIn)
             {
                 if (GameComponents.InputManager.KeyReleased(Keys.Enter) ||

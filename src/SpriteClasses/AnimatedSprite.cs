@@ -526,7 +526,7 @@ namespace test.SpriteClasses
                     // MoveString needs a '|' followed by a key of moveDictionary. Without the '|'
                     // the index throws, and an unknown key throws KeyNotFoundException.
                     string effectString = BattleScreen.moveDictionary[this.MoveString.Split('|')[1].Trim()].Item1;
-                    GameComponents.Tuple<string, int> tuple = BattleScreen.animationDictionary[effectString];
+                    Tuple<string, int> tuple = BattleScreen.animationDictionary[effectString];
 
                     this.texture = Game.Content.Load<Texture2D>("BattleSprites/" + this.SpriteName + effectString);
                     currentAnimation = AnimationKey.Special;
@@ -580,7 +580,7 @@ namespace test.SpriteClasses
                 // Play the move's sound if it has one
                 if (soundString != "")
                     Game1.audioManager.PlaySpecifiedSound(soundString);
-                GameComponents.Tuple<string, int> tuple = BattleScreen.animationDictionary[BattleScreen.moveDictionary[this.MoveString.Split('|')[1].Trim()].Item2];
+                Tuple<string, int> tuple = BattleScreen.animationDictionary[BattleScreen.moveDictionary[this.MoveString.Split('|')[1].Trim()].Item2];
                 // Load the hit effect sprite
                 Texture2D hitEffecttexture = base.Game.Content.Load<Texture2D>("BattleEffects/" + tuple.Item1);
                 MoveEffect = new HitEffect(this.myGame, hitEffecttexture, tuple.Item2,

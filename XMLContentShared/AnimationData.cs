@@ -1,0 +1,8 @@
+namespace XMLContentShared
+{
+    public class AnimationData
+    {
+        public string Name;
+        public int NumFrames;
+    }
+}
