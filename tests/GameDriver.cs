@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace test.Tests
+{
+    /// <summary>
+    /// Runs the real Game1 (under Xvfb) and plays a script inside its loop: each step of the
+    /// script is a number of frames to wait; key presses reach the game as SDL events, as a
+    /// player's would.
+    /// </summary>
+    public class GameDriver : GameComponent
+    {
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern int SDL_PushEvent(byte[] sdlEvent);
+
+        static readonly Dictionary<Keys, int> scancodes = new Dictionary<Keys, int>
+        {
+            { Keys.Enter, 40 }, { Keys.Space, 44 }, { Keys.Right, 79 }, { Keys.Left, 80 },
+            { Keys.Down, 81 }, { Keys.Up, 82 }
+        };
+
+        readonly IEnumerator<int> script;
+        int wait;
+
+        public readonly Game1 Game1;
+
+        GameDriver(Game1 game, Func<GameDriver, IEnumerable<int>> script) : base(game)
+        {
+            Game1 = game;
+            this.script = script(this).GetEnumerator();
+            UpdateOrder = int.MinValue;
+        }
+
+        /// <summary>
+        /// Starts a new game window, runs the script in its loop and closes the window when the
+        /// script ends (or after a time limit).
+        /// </summary>
+        public static void Run(Func<GameDriver, IEnumerable<int>> script, Action<Game1> setUp = null)
+        {
+            using (Game1 game = new Game1())
+            {
+                game.Components.Add(new GameDriver(game, script));
+                setUp?.Invoke(game);
+                game.Run();
+            }
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            if (wait > 0)
+            {
+                wait--;
+                return;
+            }
+            if (script.MoveNext())
+                wait = script.Current;
+            else
+                Game.Exit();
+        }
+
+        /// <summary>
+        /// Sends one key down or up event. Letters and digits use their SDL key codes.
+        /// </summary>
+        public void Send(Keys key, bool down)
+        {
+            int sym, scancode;
+            if (key >= Keys.A && key <= Keys.Z)
+            {
+                sym = 'a' + (key - Keys.A);
+                scancode = 4 + (key - Keys.A);
+            }
+            else if (key >= Keys.D1 && key <= Keys.D9)
+            {
+                sym = '1' + (key - Keys.D1);
+                scancode = 30 + (key - Keys.D1);
+            }
+            else
+            {
+                scancode = scancodes[key];
+                sym = key == Keys.Enter ? 13 : key == Keys.Space ? 32 : (scancode | (1 << 30));
+            }
+            byte[] e = new byte[56];
+            BitConverter.GetBytes(down ? 0x300 : 0x301).CopyTo(e, 0);
+            e[12] = (byte)(down ? 1 : 0);
+            BitConverter.GetBytes(scancode).CopyTo(e, 16);
+            BitConverter.GetBytes(sym).CopyTo(e, 20);
+            SDL_PushEvent(e);
+        }
+
+        /// <summary>
+        /// Key down, a few frames, key up: what a script yields to press a key once.
+        /// </summary>
+        public IEnumerable<int> Press(Keys key, int framesAfter = 4)
+        {
+            Send(key, true);
+            yield return 3;
+            Send(key, false);
+            yield return framesAfter;
+        }
+    }
+}
