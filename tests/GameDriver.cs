@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -12,7 +15,8 @@ namespace test.Tests
     /// <summary>
     /// Runs the real Game1 (under Xvfb) and plays a script inside its loop: each step of the
     /// script is a number of frames to wait; key presses reach the game as SDL events, as a
-    /// player's would.
+    /// player's would. A process holds one game only, so each test runs again in a process of its
+    /// own (this assembly's Main), where the game and the test's checks run.
     /// </summary>
     public class GameDriver : GameComponent
     {
@@ -43,11 +47,57 @@ namespace test.Tests
         /// </summary>
         public static void Run(Func<GameDriver, IEnumerable<int>> script, Action<Game1> setUp = null)
         {
+            if (!inChild)
+            {
+                MethodBase test = new StackFrame(1).GetMethod();
+                RunChild(test.DeclaringType.FullName + " " + test.Name);
+                return;
+            }
             using (Game1 game = new Game1())
             {
+                // One update a frame, so a key's down and up events are pumped in different frames.
+                game.IsFixedTimeStep = false;
                 game.Components.Add(new GameDriver(game, script));
                 setUp?.Invoke(game);
                 game.Run();
+            }
+        }
+
+        static bool inChild;
+
+        static void RunChild(string test)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", Assembly.GetExecutingAssembly().Location + " " + test)
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            start.Environment["TEST_SAVE_DIR"] = Directory.CreateTempSubdirectory("saves").FullName;
+            using (Process child = Process.Start(start))
+            {
+                var error = child.StandardError.ReadToEndAsync();
+                string output = child.StandardOutput.ReadToEnd();
+                Assert.True(child.WaitForExit(300000), "the game did not close");
+                Assert.True(child.ExitCode == 0, output + error.Result);
+            }
+        }
+
+        /// <summary>
+        /// The child process: runs one test method, whose GameDriver.Run now plays the game here.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            inChild = true;
+            Type type = Type.GetType(args[0]);
+            try
+            {
+                type.GetMethod(args[1]).Invoke(Activator.CreateInstance(type), null);
+                return 0;
+            }
+            catch (TargetInvocationException e)
+            {
+                Console.Error.WriteLine(e.InnerException);
+                return 1;
             }
         }
 
