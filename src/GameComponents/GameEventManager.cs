@@ -918,9 +918,8 @@ namespace test.GameComponents
         private void SpriteChangeDirection(string[] command, GameTime gameTime)
         {
             AnimatedSprite spriteToTurn = game.gamePlayScreen.SearchSprite(command[1].Replace("_", " "), new Vector2(int.Parse(command[2]), int.Parse(command[3])),game.gamePlayScreen.CurrentMapIndex);
-            // The direction is read from the shared field, which holds the same array as command.
-            // Any unrecognised value, like "Original", restores the sprite's original facing.
-            switch (eventComponents[3])
+            // Any unrecognised direction, like "Original", restores the sprite's original facing.
+            switch (command[4])
             {
                 case "Left":
                     spriteToTurn.CurrentAnimation = AnimationKey.Left;
