@@ -144,6 +144,55 @@ namespace test.Tests
         }
 
         /// <summary>
+        /// Holds a key down for a number of frames (walking), then lets it go.
+        /// </summary>
+        public IEnumerable<int> Hold(Keys key, int frames)
+        {
+            Send(key, true);
+            yield return frames;
+            Send(key, false);
+            yield return 2;
+        }
+
+        /// <summary>
+        /// Presses each key once, in order.
+        /// </summary>
+        public IEnumerable<int> Press(params Keys[] keys)
+        {
+            foreach (Keys key in keys)
+                foreach (int w in Press(key))
+                    yield return w;
+        }
+
+        /// <summary>
+        /// Waits until the condition holds; fails the test after maxFrames.
+        /// </summary>
+        public IEnumerable<int> Until(Func<bool> condition, int maxFrames = 600)
+        {
+            for (int i = 0; !condition(); i++)
+            {
+                Assert.True(i < maxFrames, "waited too long");
+                yield return 0;
+            }
+        }
+
+        /// <summary>
+        /// From the title picture: Start, New Game, a one-letter name ("A") and END, then waits
+        /// until the first map shows.
+        /// </summary>
+        public IEnumerable<int> StartNewGame()
+        {
+            yield return 5;
+            foreach (int w in Press(Keys.Space, Keys.Enter, Keys.Enter, Keys.Down, Keys.Down, Keys.Down))
+                yield return w;
+            foreach (int w in Press(Keys.Right, Keys.Right, Keys.Right, Keys.Right, Keys.Right, Keys.Right, Keys.Enter))
+                yield return w;
+            foreach (int w in Until(() => Game1.gamePlayScreen.Enabled))
+                yield return w;
+            yield return 30;
+        }
+
+        /// <summary>
         /// Key down, a few frames, key up: what a script yields to press a key once.
         /// </summary>
         public IEnumerable<int> Press(Keys key, int framesAfter = 4)
