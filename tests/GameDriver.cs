@@ -25,7 +25,7 @@ namespace test.Tests
 
         static readonly Dictionary<Keys, int> scancodes = new Dictionary<Keys, int>
         {
-            { Keys.Enter, 40 }, { Keys.Space, 44 }, { Keys.Right, 79 }, { Keys.Left, 80 },
+            { Keys.Enter, 40 }, { Keys.Space, 44 }, { Keys.Back, 42 }, { Keys.Right, 79 }, { Keys.Left, 80 },
             { Keys.Down, 81 }, { Keys.Up, 82 }
         };
 
@@ -133,7 +133,7 @@ namespace test.Tests
             else
             {
                 scancode = scancodes[key];
-                sym = key == Keys.Enter ? 13 : key == Keys.Space ? 32 : (scancode | (1 << 30));
+                sym = key == Keys.Enter ? 13 : key == Keys.Space ? 32 : key == Keys.Back ? 8 : (scancode | (1 << 30));
             }
             byte[] e = new byte[56];
             BitConverter.GetBytes(down ? 0x300 : 0x301).CopyTo(e, 0);

@@ -143,7 +143,8 @@ namespace test.GameComponents
         /// <summary>
         /// Entry i is drawn lineSpacing * i below Position. The selection is drawn in HiliteColor
         /// when highlight is asked for or the menu has focus; an empty selected entry (the title
-        /// screen, whose picture carries the words) gets the pointer beside it instead.
+        /// screen, whose picture carries the words) gets the pointer beside it instead. The stored
+        /// hero name "Alan" (the party lists) shows as the name the player chose.
         /// </summary>
         public virtual void Draw(SpriteBatch spriteBatch, int lineSpacing, bool highlight)
         {
@@ -152,7 +153,7 @@ namespace test.GameComponents
                 Vector2 itemPosition = new Vector2(position.X, position.Y + i * lineSpacing);
                 bool marked = (highlight || HasFocus) && i == selectedIndex;
 
-                spriteBatch.DrawString(spriteFont, menuItems[i], itemPosition, marked ? HiliteColor : NormalColor);
+                spriteBatch.DrawString(spriteFont, menuItems[i].Replace("Alan", GamePlayScreen.HERO_NAME), itemPosition, marked ? HiliteColor : NormalColor);
 
                 if (marked && menuItems[i].Length == 0)
                 {

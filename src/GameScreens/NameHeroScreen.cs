@@ -97,12 +97,12 @@ namespace test.GameScreens
             {
                 GamePlayScreen.HERO_NAME = string.Join("", heroname).Trim();
 
-                // The slots are cleared before leaving, so a later visit starts empty. counter is
-                // not reset here.
+                // The slots and counter are cleared before leaving, so a later visit starts empty.
                 for (int i = 0; i < heroname.Length; i++)
                 {
                     heroname[i] = " ";
                 }
+                counter = 0;
 
                 // NewGame is skipped on the first run and called on every later confirm.
                 if(GameRef.gamePlayScreen.RanOnce)
@@ -112,7 +112,8 @@ namespace test.GameScreens
                 GamePlayScreen.screenFader.FadeMeIn();
                 selectedIndex = 0;
                 manager.ChangeScreens(GameRef.gamePlayScreen);
-                
+                // The confirming press must not also type the letter now under the reset cursor.
+                return;
             }
 
             // Right from the last column wraps to the first of the same row: 6, 13, 20, 27 each go

@@ -64,12 +64,7 @@ namespace test.MenuScreens
         public override void UpdateMenu()
         {
             // Rebuilt every frame: the switch menu checks it for an empty reserve.
-            menuItems.Clear();
-            foreach (KeyValuePair<string, Player> person in gameRef.gameInfo.Reserve)
-            {
-                menuItems.Add(person.Key);
-            }
-            menu.SetMenuItems(menuItems);
+            ReadReserve();
 
             if (menu.HasFocus && !GameMenuScreen.screenFader.IsFadeOut && !GameMenuScreen.screenFader.IsFadeIn)
             {
@@ -78,6 +73,8 @@ namespace test.MenuScreens
                 {
                     Swap(GameMenuScreen.switchMenuScreen.MenuItems[GameMenuScreen.switchMenuScreen.Menu.SelectedIndex],
                         menuItems[menu.SelectedIndex]);
+                    // Read again at once: this frame's drawing looks the names up in the reserve.
+                    ReadReserve();
                     Game1.audioManager.PlayPositiveSound();
                     GameMenuScreen.menuStatus = GameMenuScreen.MenuType.Switch;
                     menu.SelectedIndex = 0;
@@ -90,6 +87,16 @@ namespace test.MenuScreens
                     menu.SelectedIndex = 0;
                 }
             }
+        }
+
+        private void ReadReserve()
+        {
+            menuItems.Clear();
+            foreach (KeyValuePair<string, Player> person in gameRef.gameInfo.Reserve)
+            {
+                menuItems.Add(person.Key);
+            }
+            menu.SetMenuItems(menuItems);
         }
 
         /// <summary>
