@@ -65,7 +65,9 @@ namespace test.Tests
             AnimatedSprite villager = GamePlayScreen.spriteList.First(s => s.SpriteEvent == 0);
             Assert.False(GamePlayScreen.gameDialogue.DrawDialogue);
 
-            // From its right: the villager turns right, shows its line and stops wandering.
+            // From its right (at its area's corner, away from the Bard): the villager turns right,
+            // shows its line and stops wandering.
+            villager.RealPosition = new Vector2(1100, 480);
             PutPlayer(d, villager.RealPosition + new Vector2(30, 0));
             foreach (int w in Talk(d)) yield return w;
             Assert.Equal(new[] { "Welcome to our town." }, Pages);
@@ -458,28 +460,24 @@ namespace test.Tests
             }
         }
 
-        [Fact]
-        public void InTrialModeTheEndTileRunsTheTrialsEnd()
-        {
-            GameDriver.Run(d => EndTile(d, true));
-        }
-
+        /// <summary>
+        /// The trial branch (event 26) is played by TitleTests' end-of-game test.
+        /// </summary>
         [Fact]
         public void WithTrialOffTheEndTileRunsTheEnding()
         {
-            GameDriver.Run(d => EndTile(d, false));
+            GameDriver.Run(d => EndTile(d));
         }
 
-        static IEnumerable<int> EndTile(GameDriver d, bool trial)
+        static IEnumerable<int> EndTile(GameDriver d)
         {
-            Guide.IsTrialMode = trial;
+            Guide.IsTrialMode = false;
             foreach (int w in d.StartNewGame()) yield return w;
-            // The road's tiles (2-3, 30-31) carry event 22; in trial mode event 26 runs instead.
+            // The road's tiles (2-3, 30-31) carry event 22, which runs when trial mode is off.
             Play(d).SwitchMapIndex(1, true);
             PutPlayer(d, new Vector2(70, 900));
             foreach (int w in WorldTests.Walk(d, Keys.Down, () => Play(d).EventStatus == 1)) yield return w;
-            Assert.Equal(trial ? "This is as far as the trial version goes." : "You have reached the end of the road.",
-                Pages.First());
+            Assert.Equal("You have reached the end of the road.", Pages.First());
             foreach (int w in FinishEvent(d)) yield return w;
             foreach (int w in d.Until(() => d.Game1.endOfGameScreen.Enabled)) yield return w;
         }
