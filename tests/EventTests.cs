@@ -27,7 +27,7 @@ namespace test.Tests
         static List<string> Pages => GamePlayScreen.gameDialogue.DialogueList;
         static AnimatedSprite Npc(int eventNumber) => GamePlayScreen.spriteList.FirstOrDefault(s => s.SpriteEvent == eventNumber);
         static List<AnimatedSprite> Added(GameDriver d) =>
-            WorldTests.Field<Dictionary<int, List<AnimatedSprite>>>(Play(d), "addedSprites")[Play(d).CurrentMapIndex];
+            GameDriver.Field<Dictionary<int, List<AnimatedSprite>>>(Play(d), "addedSprites")[Play(d).CurrentMapIndex];
 
         static void PutPlayer(GameDriver d, Vector2 position)
         {
@@ -341,7 +341,7 @@ namespace test.Tests
         static IEnumerable<int> PlayerMoves(GameDriver d)
         {
             foreach (int w in d.StartNewGame()) yield return w;
-            var stack = WorldTests.Field<Stack<PortalInfo>>(Play(d), "portalStack");
+            var stack = GameDriver.Field<Stack<PortalInfo>>(Play(d), "portalStack");
 
             // The guard (event 13) walks the player to the inn's door, facing it.
             PutPlayer(d, new Vector2(1000, 352));
@@ -437,7 +437,7 @@ namespace test.Tests
         static IEnumerable<int> Song(GameDriver d)
         {
             foreach (int w in d.StartNewGame()) yield return w;
-            var sounds = WorldTests.Field<Dictionary<string, SoundEffectInstance>>(Game1.audioManager, "eventSounds");
+            var sounds = GameDriver.Field<Dictionary<string, SoundEffectInstance>>(Game1.audioManager, "eventSounds");
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
 
             for (int time = 0; time < 2; time++)

@@ -165,6 +165,24 @@ namespace test.Tests
         }
 
         /// <summary>
+        /// A private field of one of the game's objects, for checks the screen does not show.
+        /// </summary>
+        public static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        /// <summary>
+        /// Until, then two frames more for the screen that just opened to settle.
+        /// </summary>
+        public IEnumerable<int> Wait(Func<bool> condition)
+        {
+            foreach (int w in Until(condition))
+                yield return w;
+            yield return 2;
+        }
+
+        /// <summary>
         /// Waits until the condition holds; fails the test after maxFrames.
         /// </summary>
         public IEnumerable<int> Until(Func<bool> condition, int maxFrames = 600)

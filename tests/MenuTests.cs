@@ -17,18 +17,12 @@ namespace test.Tests
     /// </summary>
     public class MenuTests
     {
-        static IEnumerable<int> Wait(GameDriver d, Func<bool> condition)
-        {
-            foreach (int w in d.Until(condition)) yield return w;
-            yield return 2;
-        }
-
         /// <summary>
         /// Waits for the menu page and its fade to settle.
         /// </summary>
         static IEnumerable<int> On(GameDriver d, GameMenuScreen.MenuType page)
         {
-            return Wait(d, () => GameMenuScreen.menuStatus == page &&
+            return d.Wait(() => GameMenuScreen.menuStatus == page &&
                 !GameMenuScreen.screenFader.IsFadeOut && !GameMenuScreen.screenFader.IsFadeIn);
         }
 
@@ -51,7 +45,7 @@ namespace test.Tests
                 info.Inactive.Remove(name);
             }
             foreach (int w in d.Press(Keys.G)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.itemScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.itemScreen.Enabled)) yield return w;
         }
 
         /// <summary>
@@ -124,7 +118,7 @@ namespace test.Tests
             foreach (int w in On(d, GameMenuScreen.MenuType.Main)) yield return w;
             Assert.True(d.Game1.itemScreen.Enabled);
             foreach (int w in d.Press(G)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.gamePlayScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.gamePlayScreen.Enabled)) yield return w;
             Assert.False(d.Game1.itemScreen.Enabled);
         }
 

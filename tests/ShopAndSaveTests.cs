@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -19,11 +18,6 @@ namespace test.Tests
     /// </summary>
     public class ShopAndSaveTests
     {
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         static bool Idle(ScreenFader fader)
         {
             return !fader.IsFadeOut && !fader.IsFadeIn;
@@ -46,12 +40,6 @@ namespace test.Tests
             return pixels.Any(c => c.R > 200 && c.G > 200 && c.B > 200) ? "SAME" : "";
         }
 
-        static IEnumerable<int> Wait(GameDriver d, Func<bool> condition)
-        {
-            foreach (int w in d.Until(condition)) yield return w;
-            yield return 2;
-        }
-
         /// <summary>
         /// From the first map: up through the inn door (the door stack gets the town).
         /// </summary>
@@ -60,7 +48,7 @@ namespace test.Tests
             GamePlayScreen g = d.Game1.gamePlayScreen;
             g.playerSprite.RealPosition = new Vector2(896, 290);
             foreach (int w in d.Hold(Keys.Up, 20)) yield return w;
-            foreach (int w in Wait(d, () => g.CurrentMapIndex == 2 && Idle(GamePlayScreen.screenFader))) yield return w;
+            foreach (int w in d.Wait(() => g.CurrentMapIndex == 2 && Idle(GamePlayScreen.screenFader))) yield return w;
         }
 
         /// <summary>
@@ -72,12 +60,12 @@ namespace test.Tests
             d.Game1.gamePlayScreen.playerSprite.RealPosition = new Vector2(448, 176);
             foreach (int w in d.Press(Keys.B, 10)) yield return w;
             foreach (int w in d.Press(Keys.B, 10)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.shopScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.shopScreen.Enabled)) yield return w;
         }
 
         static IEnumerable<int> ShopTo(GameDriver d, ShopMenuScreen.MenuType status)
         {
-            return Wait(d, () => ShopMenuScreen.menuStatus == status && Idle(ShopMenuScreen.screenFader));
+            return d.Wait(() => ShopMenuScreen.menuStatus == status && Idle(ShopMenuScreen.screenFader));
         }
 
         [Fact]
@@ -99,9 +87,9 @@ namespace test.Tests
             var buy = ShopMenuScreen.buyShopScreen;
             Assert.Equal(15, buy.MenuItems.Count);
             Assert.Equal("Potion^30 G^null", buy.MenuItems[0]);
-            Assert.Equal(3, Field<int>(buy, "numOwned"));
+            Assert.Equal(3, GameDriver.Field<int>(buy, "numOwned"));
             // Each row: Alan moving or not, and his mark.
-            AnimatedSprite alan = Field<List<AnimatedSprite>>(buy, "spriteList").Single();
+            AnimatedSprite alan = GameDriver.Field<List<AnimatedSprite>>(buy, "spriteList").Single();
             for (int i = 0; i < 9; i++)
                 foreach (int w in d.Press(Keys.Down)) yield return w;
             Assert.Equal("Knife^50 G^null", buy.MenuItems[buy.Menu.SelectedIndex]);
@@ -124,7 +112,7 @@ namespace test.Tests
             Assert.Equal(ShopMenuScreen.MenuType.Buy, ShopMenuScreen.menuStatus);
             Assert.Equal(1200, info.Gold);
             Assert.Equal(2, sword.ItemAmount);
-            Assert.Equal(2, Field<int>(buy, "numOwned"));
+            Assert.Equal(2, GameDriver.Field<int>(buy, "numOwned"));
 
             // Too little gold: a buzz, no amount to choose.
             info.Gold = 399;
@@ -147,7 +135,7 @@ namespace test.Tests
             foreach (int w in d.Press(Keys.G)) yield return w;
             foreach (int w in ShopTo(d, ShopMenuScreen.MenuType.BuySell)) yield return w;
             foreach (int w in d.Press(Keys.Down, Keys.Enter)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.gamePlayScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.gamePlayScreen.Enabled)) yield return w;
             Assert.False(d.Game1.shopScreen.Enabled);
             Assert.Equal(2, d.Game1.gamePlayScreen.CurrentMapIndex);
         }
@@ -216,11 +204,11 @@ namespace test.Tests
         static IEnumerable<int> SlotFromMenu(GameDriver d, int entry, int slot)
         {
             foreach (int w in d.Press(Keys.G)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.itemScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.itemScreen.Enabled)) yield return w;
             for (int i = 0; i < entry; i++)
                 foreach (int w in d.Press(Keys.Down)) yield return w;
             foreach (int w in d.Press(Keys.Enter)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.saveLoadScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.saveLoadScreen.Enabled)) yield return w;
             for (int i = 0; i < slot; i++)
                 foreach (int w in d.Press(Keys.Down)) yield return w;
             foreach (int w in d.Press(Keys.Enter)) yield return w;
@@ -239,9 +227,9 @@ namespace test.Tests
                 d.Game1.gameInfo.Gold.ToString(),
                 string.Join(",", Enumerable.Range(0, GamePlayScreen.eventList.Count).Where(i => GamePlayScreen.eventList[i] == null)),
                 g.CurrentMapIndex == 2 ? string.Join(",", GamePlayScreen.spriteList.Select(s => s.SpriteName)) : "",
-                string.Join(",", Field<Dictionary<int, List<AnimatedSprite>>>(g, "addedSprites").SelectMany(p => p.Value.Select(s =>
+                string.Join(",", GameDriver.Field<Dictionary<int, List<AnimatedSprite>>>(g, "addedSprites").SelectMany(p => p.Value.Select(s =>
                     p.Key + ":" + s.SpriteName + ":" + s.RealPosition + ":" + s.Dialogue + ":" + s.CurrentAnimation))),
-                string.Join(",", Field<Stack<PortalInfo>>(g, "portalStack").Select(p => p.mapIndex + ":" + p.portalVector)),
+                string.Join(",", GameDriver.Field<Stack<PortalInfo>>(g, "portalStack").Select(p => p.mapIndex + ":" + p.portalVector)),
                 GamePlayScreen.HERO_NAME
             };
         }
@@ -264,7 +252,7 @@ namespace test.Tests
             g.playerSprite.RealPosition = new Vector2(576, 140);
             foreach (int w in d.Press(Keys.B, 10)) yield return w;
             foreach (int w in d.Press(Keys.B, 10)) yield return w;
-            foreach (int w in Wait(d, () => !GamePlayScreen.spriteList.Any(s => s.SpriteName.StartsWith("treasure")))) yield return w;
+            foreach (int w in d.Wait(() => !GamePlayScreen.spriteList.Any(s => s.SpriteName.StartsWith("treasure")))) yield return w;
             Assert.Equal(1, GamePlayScreen.itemDict["Full Revive"].ItemAmount);
 
             // The rest set directly: party, reserve, levels, equipment, gold, time, a finished
@@ -302,24 +290,24 @@ namespace test.Tests
             Assert.StartsWith("2 Inn\n01:02:", slot);
             Assert.EndsWith("\nLevel: 2\n", slot);
             Assert.Equal("<Empty>", d.Game1.saveLoadScreen.Menu.MenuItems[0]);
-            Assert.Equal(new[] { "Alan", "Jas" }, Field<List<List<string>>>(d.Game1.saveLoadScreen, "partySlotInfo")[1]);
+            Assert.Equal(new[] { "Alan", "Jas" }, GameDriver.Field<List<List<string>>>(d.Game1.saveLoadScreen, "partySlotInfo")[1]);
 
             // Back to the map, everything changed by a new game and another name...
             foreach (int w in d.Press(Keys.G)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.itemScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.itemScreen.Enabled)) yield return w;
             foreach (int w in d.Press(Keys.G)) yield return w;
-            foreach (int w in Wait(d, () => g.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => g.Enabled)) yield return w;
             g.NewGame();
             GamePlayScreen.HERO_NAME = "Zed";
-            foreach (int w in Wait(d, () => Idle(GamePlayScreen.screenFader))) yield return w;
+            foreach (int w in d.Wait(() => Idle(GamePlayScreen.screenFader))) yield return w;
             Assert.NotEqual(saved, Snapshot(d));
 
             // ...and loading slot 2 from the menu brings it all back.
             foreach (int w in SlotFromMenu(d, 7, 1)) yield return w;
-            foreach (int w in Wait(d, () => g.Enabled && Idle(GamePlayScreen.screenFader))) yield return w;
+            foreach (int w in d.Wait(() => g.Enabled && Idle(GamePlayScreen.screenFader))) yield return w;
             Assert.Equal(saved, Snapshot(d));
             Assert.InRange(info.GameTime, 3725, 3800);
-            Assert.Single(Field<Dictionary<int, List<AnimatedSprite>>>(g, "removedSprites")[2]);
+            Assert.Single(GameDriver.Field<Dictionary<int, List<AnimatedSprite>>>(g, "removedSprites")[2]);
         }
 
         [Fact]
@@ -342,7 +330,7 @@ namespace test.Tests
             yield return 5;
             foreach (int w in d.Press(Keys.Space, 10)) yield return w;
             foreach (int w in d.Press(Keys.Down, Keys.Enter)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.saveLoadScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.saveLoadScreen.Enabled)) yield return w;
             Assert.Equal(new[] { "2 Inn\n00:01:40\nLevel: 2\n", "<Empty>", "<Empty>" }, d.Game1.saveLoadScreen.Menu.MenuItems);
 
             // An empty slot loads nothing.
@@ -354,7 +342,7 @@ namespace test.Tests
             // Slot 1 starts the saved game.
             foreach (int w in d.Press(Keys.Up, Keys.Enter)) yield return w;
             GamePlayScreen g = d.Game1.gamePlayScreen;
-            foreach (int w in Wait(d, () => g.Enabled && Idle(GamePlayScreen.screenFader))) yield return w;
+            foreach (int w in d.Wait(() => g.Enabled && Idle(GamePlayScreen.screenFader))) yield return w;
             GameInfo info = d.Game1.gameInfo;
             Assert.Equal("Bo", GamePlayScreen.HERO_NAME);
             Assert.Equal(2, g.CurrentMapIndex);
@@ -370,7 +358,7 @@ namespace test.Tests
             Assert.Null(GamePlayScreen.eventList[5]);
             Assert.Null(GamePlayScreen.eventList[7]);
             Assert.NotNull(GamePlayScreen.eventList[2]);
-            Assert.Equal(new Vector2(896, 290), Field<Stack<PortalInfo>>(g, "portalStack").Single().portalVector);
+            Assert.Equal(new Vector2(896, 290), GameDriver.Field<Stack<PortalInfo>>(g, "portalStack").Single().portalVector);
         }
 
         [Fact]
@@ -394,7 +382,7 @@ namespace test.Tests
 
             // Save Game and Load Game in the game menu: a buzz, the menu stays, no file.
             foreach (int w in d.Press(Keys.G)) yield return w;
-            foreach (int w in Wait(d, () => d.Game1.itemScreen.Enabled)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.itemScreen.Enabled)) yield return w;
             for (int i = 0; i < 6; i++)
                 foreach (int w in d.Press(Keys.Down)) yield return w;
             foreach (int w in d.Press(Keys.Enter, 10)) yield return w;

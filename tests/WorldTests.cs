@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using test.GameComponents;
@@ -20,9 +19,6 @@ namespace test.Tests
         static GamePlayScreen Play(GameDriver d) => d.Game1.gamePlayScreen;
         static Vector2 Pos(GameDriver d) => d.Game1.gamePlayScreen.playerSprite.RealPosition;
         static Vector2 Camera => Session.Camera.Position;
-
-        internal static T Field<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
         /// <summary>
         /// Holds a key until the condition holds, then lets it go.
@@ -77,13 +73,13 @@ namespace test.Tests
             Assert.Equal(0, Play(d).CurrentMapIndex);
             foreach (int w in d.Until(() => Play(d).CurrentMapIndex == 2)) yield return w;
             Assert.Equal(new Vector2(320, 560), Pos(d));
-            Assert.Single(Field<Stack<PortalInfo>>(Play(d), "portalStack"));
+            Assert.Single(GameDriver.Field<Stack<PortalInfo>>(Play(d), "portalStack"));
             foreach (int w in d.Until(() => !GamePlayScreen.screenFader.IsFadeIn)) yield return w;
 
             // Down onto the inn's door: back in town where the player stood before the door.
             foreach (int w in Walk(d, Keys.Down, () => Play(d).CurrentMapIndex == 0)) yield return w;
             Assert.Equal(beforeDoor, Pos(d));
-            Assert.Empty(Field<Stack<PortalInfo>>(Play(d), "portalStack"));
+            Assert.Empty(GameDriver.Field<Stack<PortalInfo>>(Play(d), "portalStack"));
         }
 
         [Fact]
@@ -179,7 +175,7 @@ namespace test.Tests
             // The town set not to scroll: the camera stays put and the player stops at the
             // screen's right side (1280 - 32) although the map goes on.
             Play(d).SwitchMapIndex(0, true);
-            var maps = Field<List<XMLContentShared.MapData>>(Play(d), "mapList");
+            var maps = GameDriver.Field<List<XMLContentShared.MapData>>(Play(d), "mapList");
             maps[0].AllowScrolling = 0;
             Play(d).playerSprite.RealPosition = new Vector2(700, 390);
             Session.Camera.Position = new Vector2(60, 30);
