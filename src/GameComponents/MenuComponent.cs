@@ -167,7 +167,7 @@ namespace test.GameComponents
         /// <summary>
         /// True when the key or either pad direction of player one went up this frame.
         /// </summary>
-        protected static bool Pressed(Keys key, Buttons dPad, Buttons thumbstick)
+        public static bool Pressed(Keys key, Buttons dPad, Buttons thumbstick)
         {
             PlayerIndex playerIndex = LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One);
             return InputManager.KeyReleased(key) || InputManager.ButtonReleased(playerIndex, dPad) ||

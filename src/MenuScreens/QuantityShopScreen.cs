@@ -76,11 +76,9 @@ namespace test.MenuScreens
 
             // Up and Down step the amount, wrapping between 1 and the most that can be traded.
             int amount = quantity;
-            if (InputManager.KeyReleased(Keys.Up) || InputManager.ButtonReleased(playerIndex, Buttons.DPadUp) ||
-                InputManager.ButtonReleased(playerIndex, Buttons.LeftThumbstickUp))
+            if (MenuComponent.Pressed(Keys.Up, Buttons.DPadUp, Buttons.LeftThumbstickUp))
                 amount = amount >= max ? 1 : amount + 1;
-            else if (InputManager.KeyReleased(Keys.Down) || InputManager.ButtonReleased(playerIndex, Buttons.DPadDown) ||
-                InputManager.ButtonReleased(playerIndex, Buttons.LeftThumbstickDown))
+            else if (MenuComponent.Pressed(Keys.Down, Buttons.DPadDown, Buttons.LeftThumbstickDown))
                 amount = amount <= 1 ? Math.Max(max, 1) : amount - 1;
             if (amount != quantity)
             {
