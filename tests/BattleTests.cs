@@ -130,6 +130,9 @@ namespace test.Tests
                 Assert.Equal(count - 1, BattleScreen.monsterSprites.Count);
             }
 
+            // The battle's end is checked at the start of a frame, so it shows on the frame
+            // after the last monster left.
+            yield return 0;
             // The lines: drops first, then experience, gold, the level-up and both skills
             // learned on the way from level 1 to 3 (one level at a time).
             Assert.Equal(BattleScreen.MenuType.BattleEnd, BattleScreen.MenuStatus);
