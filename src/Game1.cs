@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using test.GameComponents;
 using test.GameInformation;
 using test.GameScreens;
-using test.TileEngine;
 
 namespace test
 {
@@ -15,7 +14,6 @@ namespace test
     public class Game1 : Game
     {
         GraphicsDeviceManager graphics;
-        Engine engine;
         ScreenManager screenManager;
 
         /// <summary>
@@ -48,8 +46,6 @@ namespace test
             gameInfo = new GameInfo();
             Components.Add(new VirtualController(this));
 
-            // The screens' constructors read the viewport size from the Engine.
-            engine = new Engine(32, 32, this);
             screenManager = new ScreenManager();
             startScreen = new StartScreen(this, screenManager);
             creditsScreen = new CreditsScreen(this, screenManager);

@@ -57,6 +57,44 @@ namespace test.Tests
         }
 
         /// <summary>
+        /// From the first map, walks out of the town's left edge, then left and right along the
+        /// road until an encounter starts. During its fade the player stands still, and the
+        /// battle shows only after the screen is black.
+        /// </summary>
+        static IEnumerable<int> WalkIntoAnEncounter(GameDriver d)
+        {
+            GamePlayScreen play = d.Game1.gamePlayScreen;
+            ScreenFader fader = GamePlayScreen.screenFader;
+            Keys key = Keys.Left;
+            d.Send(key, true);
+            for (int i = 0; !fader.IsFadeSpecial; i++)
+            {
+                Assert.True(i < 1500, "no encounter after walking the road");
+                float x = play.playerSprite.RealPosition.X;
+                if (play.CurrentMapIndex == 1 && (key == Keys.Left ? x < 100 : x > 1100))
+                {
+                    d.Send(key, false);
+                    key = key == Keys.Left ? Keys.Right : Keys.Left;
+                    d.Send(key, true);
+                }
+                yield return 0;
+            }
+            Assert.Equal(1, play.CurrentMapIndex);
+
+            Vector2 standing = play.playerSprite.RealPosition;
+            bool black = false;
+            for (int i = 0; !d.Game1.battleScreen.Enabled; i++)
+            {
+                Assert.True(i < 300, "no battle after the encounter fade");
+                Assert.Equal(standing, play.playerSprite.RealPosition);
+                black |= fader.TransitionValue == 255;
+                yield return 0;
+            }
+            d.Send(key, false);
+            Assert.True(black, "the battle showed before the screen was black");
+        }
+
+        /// <summary>
         /// Waits until the action menu takes keys again (after a round or a member's pick).
         /// </summary>
         static IEnumerable<int> Ready(GameDriver d)
@@ -99,13 +137,16 @@ namespace test.Tests
             int maxHP = alan.MaxHP, gold = d.Game1.gameInfo.Gold;
             var amounts = GamePlayScreen.itemDict.ToDictionary(p => p.Key, p => p.Value.ItemAmount);
 
-            foreach (int w in WalkToRoadBattle(d)) yield return w;
+            foreach (int w in WalkIntoAnEncounter(d)) yield return w;
             Assert.Equal("regular", MediaPlayer.Queue.ActiveSong.Name);
             List<Sprite> monsters = BattleScreen.monsterSprites.ToList();
             Assert.InRange(monsters.Count, 1, 3);
             Assert.All(monsters, m => Assert.Contains(m.SpriteName, GamePlayScreen.battleMapDict["RoadBG"]));
             int exp = monsters.Sum(m => GamePlayScreen.monsterDict[m.SpriteName].RewardedExp);
             int goldWon = monsters.Sum(m => GamePlayScreen.monsterDict[m.SpriteName].RewardedGold);
+
+            foreach (int w in Ready(d)) yield return w;
+            TitleTests.AssertShowsTheName(d, d.Game1.battleScreen, "the battle's status box");
 
             // One Attack a round on the last monster; it falls and vanishes from the field.
             Sprite hero = BattleScreen.teamSprites[0];
@@ -154,6 +195,8 @@ namespace test.Tests
             Assert.False(GamePlayScreen.BattleInProgress);
             Assert.Equal("road", MediaPlayer.Queue.ActiveSong.Name);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            foreach (int w in d.Until(() => !GamePlayScreen.screenFader.IsFadeIn)) yield return w;
+            Assert.True(GamePlayScreen.screenFader.TransitionValue == 0, "the map stayed dark after the battle");
         }
 
         [Fact]
@@ -176,7 +219,7 @@ namespace test.Tests
             d.Game1.gamePlayScreen.playerSprite.RealPosition = new Vector2(680, 640);
             yield return 2;
             foreach (int w in d.Press(Keys.B, 20)) yield return w;
-            Assert.True(GamePlayScreen.gameDialogue.DrawDialogue);
+            Assert.Equal("Grr. This road belongs to me!", GamePlayScreen.gameDialogue.DialogueList.Single());
             foreach (int w in d.Press(Keys.B)) yield return w;
             foreach (int w in d.Until(() => d.Game1.battleScreen.Enabled, 900)) yield return w;
             Assert.Equal("boss", MediaPlayer.Queue.ActiveSong.Name);
@@ -193,11 +236,22 @@ namespace test.Tests
             Assert.Equal(1, GamePlayScreen.itemDict["Swift Ring"].ItemAmount);
             Assert.Equal(110 + 2 * 12, Member("Alan").Experience);
 
-            // Back on the road the event goes on: the Ogre is gone and its last line shows.
+            // Back on the road the event goes on: the Ogre leaves the map and the wind tile's
+            // event (12) is removed; the Ogre's own event runs once.
             foreach (int w in CloseBattleEnd(d, () => d.Game1.gamePlayScreen.Enabled)) yield return w;
             foreach (int w in d.Until(() => GamePlayScreen.gameDialogue.DrawDialogue)) yield return w;
+            Assert.Equal("The Ogre is gone and the wind has calmed down.", GamePlayScreen.gameDialogue.DialogueList.Single());
             Assert.DoesNotContain(GamePlayScreen.spriteList, s => s.RealPosition == new Vector2(640, 640));
+            Assert.Null(GamePlayScreen.eventList[12]);
             Assert.Equal("road", MediaPlayer.Queue.ActiveSong.Name);
+            foreach (int w in EventTests.FinishEvent(d)) yield return w;
+            Assert.Null(GamePlayScreen.eventList[15]);
+
+            // The wind tile (28,26) blows no more: walking up over it goes on.
+            EventTests.PutPlayer(d, new Vector2(887, 880));
+            foreach (int w in d.Hold(Keys.Up, 20)) yield return w;
+            Assert.Equal(0, d.Game1.gamePlayScreen.EventStatus);
+            Assert.True(d.Game1.gamePlayScreen.playerSprite.RealPosition.Y < 820);
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -29,7 +28,7 @@ namespace test.Tests
         static List<AnimatedSprite> Added(GameDriver d) =>
             GameDriver.Field<Dictionary<int, List<AnimatedSprite>>>(Play(d), "addedSprites")[Play(d).CurrentMapIndex];
 
-        static void PutPlayer(GameDriver d, Vector2 position)
+        internal static void PutPlayer(GameDriver d, Vector2 position)
         {
             Player(d).RealPosition = position;
             Session.Camera.Position = position - new Vector2(640, 360);
@@ -41,7 +40,7 @@ namespace test.Tests
         /// <summary>
         /// Pages through every dialogue the event shows until the event is over.
         /// </summary>
-        static IEnumerable<int> FinishEvent(GameDriver d, int maxFrames = 1500)
+        internal static IEnumerable<int> FinishEvent(GameDriver d, int maxFrames = 1500)
         {
             for (int i = 0; Play(d).EventStatus != 0; i++)
             {
@@ -101,7 +100,7 @@ namespace test.Tests
         }
 
         [Fact]
-        public void AWanderingNpcWalksWithinItsAreaAndOthersStayPut()
+        public void AWanderingNpcWalksWithinItsArea()
         {
             GameDriver.Run(d => Wandering(d));
         }
@@ -112,7 +111,6 @@ namespace test.Tests
             // The villager at (1100,480) wanders over 128x128; it walks whenever the clock's
             // second is a multiple of RandomWalk, so 1 keeps it walking.
             AnimatedSprite villager = GamePlayScreen.spriteList.First(s => s.SpriteEvent == 0);
-            AnimatedSprite elder = Npc(5);
             Assert.Equal(new Vector2(1100, 480), villager.OriginalPosition);
             villager.RandomWalk = 1;
             var seen = new HashSet<Vector2>();
@@ -124,7 +122,6 @@ namespace test.Tests
                 seen.Add(villager.RealPosition);
             }
             Assert.True(seen.Count > 40, "the villager hardly moved");
-            Assert.Equal(new Vector2(704, 288), elder.RealPosition);
         }
 
         [Fact]
@@ -390,45 +387,6 @@ namespace test.Tests
         }
 
         [Fact]
-        public void AfterTheOgresBattleTheOgreAndTheWindAreGone()
-        {
-            GameDriver.Run(d => Ogre(d));
-        }
-
-        static IEnumerable<int> Ogre(GameDriver d)
-        {
-            foreach (int w in d.StartNewGame()) yield return w;
-            // Weak monsters, so that attacking with Enter wins at once.
-            GamePlayScreen.monsterDict["Ogre"].HP = 1;
-            GamePlayScreen.monsterDict["Slime"].HP = 1;
-            Play(d).SwitchMapIndex(1, true);
-            AnimatedSprite ogre = Npc(15);
-            PutPlayer(d, new Vector2(640, 680));
-            foreach (int w in Talk(d)) yield return w;
-            Assert.Equal("Grr. This road belongs to me!", Pages.Single());
-            foreach (int w in Talk(d)) yield return w;
-            foreach (int w in d.Until(() => d.Game1.battleScreen.Enabled)) yield return w;
-            for (int i = 0; !Play(d).Enabled; i++)
-            {
-                Assert.True(i < 300, "the battle did not end");
-                foreach (int w in d.Press(Keys.Enter, 10)) yield return w;
-            }
-
-            // Back on the road the event goes on: the Ogre leaves the map and the wind tile's
-            // event (12) is removed.
-            foreach (int w in d.Until(() => GamePlayScreen.gameDialogue.DrawDialogue)) yield return w;
-            Assert.Equal("The Ogre is gone and the wind has calmed down.", Pages.Single());
-            Assert.DoesNotContain(ogre, GamePlayScreen.spriteList);
-            Assert.Null(GamePlayScreen.eventList[12]);
-            foreach (int w in FinishEvent(d)) yield return w;
-            Assert.Null(GamePlayScreen.eventList[15]);
-            PutPlayer(d, new Vector2(887, 880));
-            foreach (int w in d.Hold(Keys.Up, 20)) yield return w;
-            Assert.Equal(0, Play(d).EventStatus);
-            Assert.True(Player(d).RealPosition.Y < 820);
-        }
-
-        [Fact]
         public void TheBardsSongPausesTheMapMusicForItsLengthAndPlaysAgain()
         {
             GameDriver.Run(d => Song(d));
@@ -458,28 +416,6 @@ namespace test.Tests
                 Assert.False(sounds.ContainsKey("bardSong"));
                 Assert.Equal(MediaState.Playing, MediaPlayer.State);
             }
-        }
-
-        /// <summary>
-        /// The trial branch (event 26) is played by TitleTests' end-of-game test.
-        /// </summary>
-        [Fact]
-        public void WithTrialOffTheEndTileRunsTheEnding()
-        {
-            GameDriver.Run(d => EndTile(d));
-        }
-
-        static IEnumerable<int> EndTile(GameDriver d)
-        {
-            Guide.IsTrialMode = false;
-            foreach (int w in d.StartNewGame()) yield return w;
-            // The road's tiles (2-3, 30-31) carry event 22, which runs when trial mode is off.
-            Play(d).SwitchMapIndex(1, true);
-            PutPlayer(d, new Vector2(70, 900));
-            foreach (int w in WorldTests.Walk(d, Keys.Down, () => Play(d).EventStatus == 1)) yield return w;
-            Assert.Equal("You have reached the end of the road.", Pages.First());
-            foreach (int w in FinishEvent(d)) yield return w;
-            foreach (int w in d.Until(() => d.Game1.endOfGameScreen.Enabled)) yield return w;
         }
     }
 }

@@ -31,6 +31,7 @@ namespace test.Tests
 
         readonly IEnumerator<int> script;
         int wait;
+        bool finished;
 
         public readonly Game1 Game1;
 
@@ -43,9 +44,10 @@ namespace test.Tests
 
         /// <summary>
         /// Starts a new game window, runs the script in its loop and closes the window when the
-        /// script ends (or after a time limit).
+        /// script ends. The test fails if the window closed before the script's end, or, for a
+        /// script that closes the window itself (closesTheWindow), if the script reached its end.
         /// </summary>
-        public static void Run(Func<GameDriver, IEnumerable<int>> script, Action<Game1> setUp = null)
+        public static void Run(Func<GameDriver, IEnumerable<int>> script, bool closesTheWindow = false)
         {
             if (!inChild)
             {
@@ -57,13 +59,22 @@ namespace test.Tests
             {
                 // One update a frame, so a key's down and up events are pumped in different frames.
                 game.IsFixedTimeStep = false;
-                game.Components.Add(new GameDriver(game, script));
-                setUp?.Invoke(game);
+                GameDriver driver = new GameDriver(game, script);
+                game.Components.Add(driver);
                 game.Run();
+                if (closesTheWindow)
+                    Assert.False(driver.finished, "the script reached its end: the window did not close");
+                else
+                    Assert.True(driver.finished, "the window closed before the script's end");
             }
         }
 
         static bool inChild;
+
+        /// <summary>
+        /// A test that runs longer than this has hung: its game is killed and the test fails.
+        /// </summary>
+        const int TimeLimit = 120000;
 
         static void RunChild(string test)
         {
@@ -75,10 +86,14 @@ namespace test.Tests
             start.Environment["TEST_SAVE_DIR"] = Directory.CreateTempSubdirectory("saves").FullName;
             using (Process child = Process.Start(start))
             {
+                var output = child.StandardOutput.ReadToEndAsync();
                 var error = child.StandardError.ReadToEndAsync();
-                string output = child.StandardOutput.ReadToEnd();
-                Assert.True(child.WaitForExit(300000), "the game did not close");
-                Assert.True(child.ExitCode == 0, output + error.Result);
+                if (!child.WaitForExit(TimeLimit))
+                {
+                    child.Kill(true);
+                    Assert.Fail(test + " hung: its game was killed after " + TimeLimit / 1000 + " s");
+                }
+                Assert.True(child.ExitCode == 0, output.Result + error.Result);
             }
         }
 
@@ -111,7 +126,10 @@ namespace test.Tests
             if (script.MoveNext())
                 wait = script.Current;
             else
+            {
+                finished = true;
                 Game.Exit();
+            }
         }
 
         /// <summary>

@@ -300,7 +300,9 @@ namespace test.Tests
             g.NewGame();
             GamePlayScreen.HERO_NAME = "Zed";
             foreach (int w in d.Wait(() => Idle(GamePlayScreen.screenFader))) yield return w;
-            Assert.NotEqual(saved, Snapshot(d));
+            string[] changed = Snapshot(d);
+            for (int i = 0; i < saved.Length; i++)
+                Assert.True(saved[i] != changed[i], "field " + i + " of the save was not changed before loading: " + saved[i]);
 
             // ...and loading slot 2 from the menu brings it all back.
             foreach (int w in SlotFromMenu(d, 7, 1)) yield return w;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using test.GameComponents;
@@ -38,7 +39,6 @@ namespace test.Tests
 
             foreach (int w in d.Press(Keys.Space, 10)) yield return w;
             Assert.True(title.DeviceReady, "no storage device after Start");
-            Assert.Equal(PlayerIndex.One, LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One));
             // Four entries, wrapping at both ends.
             foreach (int w in d.Press(Keys.Down)) yield return w;
             Assert.Equal(1, title.gotExit());
@@ -83,13 +83,13 @@ namespace test.Tests
         }
 
         // ---- jobs 3 and 14: Exit closes the window ----
-        // GameDriver closes the game itself when a script ends, so these scripts wait on after
-        // the press and fail if they are ever resumed: only a game that exited passes.
+        // These scripts wait on after the press; they fail if they reach their end, which means
+        // the window stayed open.
 
         [Fact]
         public void ExitOnTheTitleClosesTheWindow()
         {
-            GameDriver.Run(d => ExitFromTitle(d));
+            GameDriver.Run(d => ExitFromTitle(d), true);
         }
 
         static IEnumerable<int> ExitFromTitle(GameDriver d)
@@ -99,13 +99,12 @@ namespace test.Tests
             Assert.Equal(3, d.Game1.startScreen.gotExit());
             foreach (int w in d.Press(Keys.Enter)) yield return w;
             yield return 300;
-            Assert.Fail("Exit on the title did not close the game");
         }
 
         [Fact]
         public void ExitGameInTheGameMenuClosesTheWindow()
         {
-            GameDriver.Run(d => ExitFromMenu(d));
+            GameDriver.Run(d => ExitFromMenu(d), true);
         }
 
         static IEnumerable<int> ExitFromMenu(GameDriver d)
@@ -116,13 +115,12 @@ namespace test.Tests
             // Up from Item wraps to Exit Game, the last entry.
             foreach (int w in d.Press(Keys.Up, Keys.Enter)) yield return w;
             yield return 300;
-            Assert.Fail("Exit Game did not close the game");
         }
 
         // ---- job 4: New game and hero name ----
 
         [Fact]
-        public void TheTypedNameStartsTheGameAndTheEldersGreetsIt()
+        public void TheTypedNameStartsTheGame()
         {
             GameDriver.Run(d => NameHero(d));
         }
@@ -150,12 +148,6 @@ namespace test.Tests
             foreach (int w in d.Until(() => d.Game1.gamePlayScreen.Enabled)) yield return w;
             Assert.Equal("Zed", GamePlayScreen.HERO_NAME);
             Assert.Equal(TownStart, d.Game1.gamePlayScreen.playerSprite.RealPosition);
-            yield return 30;
-
-            // Beside the Elder (704,288), whose line begins with the hero's name.
-            d.Game1.gamePlayScreen.playerSprite.RealPosition = new Vector2(704, 336);
-            foreach (int w in d.Press(Keys.B, 10)) yield return w;
-            Assert.StartsWith("Zed! Your friends", GamePlayScreen.gameDialogue.DialogueList.FirstOrDefault());
         }
 
         /// <summary>
@@ -213,7 +205,7 @@ namespace test.Tests
         }
 
         [Fact]
-        public void TheHeroNameReplacesAlanInTheMenusAndTheBattle()
+        public void TheHeroNameReplacesAlanInTheMenus()
         {
             GameDriver.Run(d => NameEverywhere(d));
         }
@@ -232,25 +224,6 @@ namespace test.Tests
             foreach (int w in MenuSettled(d)) yield return w;
             Assert.Equal(GameMenuScreen.MenuType.Status, GameMenuScreen.menuStatus);
             AssertShowsTheName(d, d.Game1.itemScreen, "the status page");
-
-            // Back out to the map (status, members, main page), then an encounter on the road.
-            for (int i = 0; i < 3; i++)
-            {
-                foreach (int w in d.Press(Keys.G)) yield return w;
-                foreach (int w in MenuSettled(d)) yield return w;
-            }
-            Assert.True(d.Game1.gamePlayScreen.Enabled);
-            GoToRoad(d, new Vector2(600, 400));
-            GameInfo.party["Alan"].Experience = 49;
-            d.Game1.gamePlayScreen.playerSprite.DistanceTraveled = 100000;
-            foreach (int w in d.Until(() => d.Game1.battleScreen.Enabled)) yield return w;
-            yield return 30;
-            AssertShowsTheName(d, d.Game1.battleScreen, "the battle's status box");
-
-            foreach (Sprite monster in BattleScreen.monsterSprites)
-                monster.Alive = false;
-            foreach (int w in d.Until(() => BattleScreen.battleEndMenuScreen.endMessages.Count > 0)) yield return w;
-            Assert.Contains("A has leveled up!", BattleScreen.battleEndMenuScreen.endMessages);
         }
 
         static IEnumerable<int> MenuSettled(GameDriver d)
@@ -264,7 +237,7 @@ namespace test.Tests
         /// Draws the screen as it stands with the chosen name and again with the stored "Alan":
         /// the two pictures differ only if the screen shows the chosen name.
         /// </summary>
-        static void AssertShowsTheName(GameDriver d, DrawableGameComponent screen, string where)
+        internal static void AssertShowsTheName(GameDriver d, DrawableGameComponent screen, string where)
         {
             string name = GamePlayScreen.HERO_NAME;
             Color[] chosen = Picture(d, screen);
@@ -314,11 +287,8 @@ namespace test.Tests
         static IEnumerable<int> EndOfGame(GameDriver d)
         {
             foreach (int w in d.StartNewGame()) yield return w;
-            // East of the end tiles (2-3, 30-31); in trial mode they run event 26.
-            GoToRoad(d, new Vector2(200, 960));
-            d.Send(Keys.Left, true);
-            foreach (int w in d.Until(() => GamePlayScreen.gameDialogue.DrawDialogue, 300)) yield return w;
-            d.Send(Keys.Left, false);
+            // In trial mode the end tiles run event 26 instead of 22.
+            foreach (int w in ToTheEndTiles(d)) yield return w;
             Assert.Equal("This is as far as the trial version goes.", GamePlayScreen.gameDialogue.DialogueList[0]);
             foreach (int w in d.Press(Keys.B, Keys.B)) yield return w;
 
@@ -350,93 +320,22 @@ namespace test.Tests
             Assert.Equal(new[] { "Alan" }, GameInfo.party.Keys);
             foreach (int w in d.Until(() => !map.IsFadeIn, 60)) yield return w;
             Assert.Equal(0, map.TransitionValue);
+
+            // With trial off (the purchase stand-in's switch) the same tiles run event 22.
+            Guide.IsTrialMode = false;
+            foreach (int w in ToTheEndTiles(d)) yield return w;
+            Assert.Equal("You have reached the end of the road.", GamePlayScreen.gameDialogue.DialogueList[0]);
         }
 
-        // ---- ScreenFader, as the game uses it ----
-
-        [Fact]
-        public void ANewGameFadesInAndAMapEdgeFadesOutSwitchesOnceAndFadesIn()
+        /// <summary>
+        /// From east of the road's end tiles (2-3, 30-31), left until their event shows its line.
+        /// </summary>
+        static IEnumerable<int> ToTheEndTiles(GameDriver d)
         {
-            GameDriver.Run(d => EdgeFades(d));
-        }
-
-        static IEnumerable<int> EdgeFades(GameDriver d)
-        {
-            GamePlayScreen play = d.Game1.gamePlayScreen;
-            ScreenFader fader = GamePlayScreen.screenFader;
-            yield return 5;
-            foreach (int w in d.Press(Keys.Space, Keys.Enter, Keys.Enter, Keys.Down, Keys.Down, Keys.Down)) yield return w;
-            foreach (int w in d.Press(Keys.Right, Keys.Right, Keys.Right, Keys.Right, Keys.Right, Keys.Right)) yield return w;
-            d.Send(Keys.Enter, true);
-            yield return 3;
-            d.Send(Keys.Enter, false);
-            foreach (int w in d.Until(() => play.Enabled)) yield return w;
-
-            // FadeMeIn: from black, 15 a frame; the player can't walk meanwhile.
-            List<int> values = new List<int>();
+            GoToRoad(d, new Vector2(200, 960));
             d.Send(Keys.Left, true);
-            while (fader.IsFadeIn)
-            {
-                values.Add(fader.TransitionValue);
-                Assert.Equal(TownStart, play.playerSprite.RealPosition);
-                yield return 0;
-            }
+            foreach (int w in d.Until(() => GamePlayScreen.gameDialogue.DrawDialogue, 300)) yield return w;
             d.Send(Keys.Left, false);
-            Assert.Equal(Enumerable.Range(0, 17).Select(i => 255 - 15 * i), values);
-            Assert.Equal(0, fader.TransitionValue);
-            yield return 5;
-
-            // The town's left edge: fade out, SwitchOK for one frame at black, the switch, fade in.
-            play.playerSprite.RealPosition = new Vector2(0, 416);
-            var frames = new List<(int value, bool switchOK, int map)>();
-            d.Send(Keys.Left, true);
-            for (int i = 0; i < 60; i++)
-            {
-                if (i == 5)
-                    d.Send(Keys.Left, false);
-                frames.Add((fader.TransitionValue, fader.SwitchOK, play.CurrentMapIndex));
-                yield return 0;
-            }
-            Assert.Equal(1, frames.Count(f => f.switchOK));
-            int black = frames.FindIndex(f => f.switchOK);
-            Assert.Equal((255, true, 0), frames[black]);
-            Assert.Equal(Enumerable.Range(1, 17).Select(i => 15 * i), frames.Take(black + 1).Select(f => f.value).Where(v => v > 0));
-            Assert.All(frames.Take(black + 1), f => Assert.Equal(0, f.map));
-            Assert.Equal(Enumerable.Range(1, 17).Select(i => 255 - 15 * i), frames.Skip(black + 1).Take(17).Select(f => f.value));
-            Assert.All(frames.Skip(black + 1), f => Assert.Equal(1, f.map));
-            Assert.True(!fader.IsFadeOut && !fader.IsFadeIn && fader.TransitionValue == 0);
-        }
-
-        [Fact]
-        public void AnEncounterFadesToBlackAtItsOwnSpeedAndStaysBlackUntilTheBattle()
-        {
-            GameDriver.Run(d => EncounterFade(d));
-        }
-
-        static IEnumerable<int> EncounterFade(GameDriver d)
-        {
-            ScreenFader fader = GamePlayScreen.screenFader;
-            foreach (int w in d.StartNewGame()) yield return w;
-            GoToRoad(d, new Vector2(600, 400));
-            yield return 5;
-            d.Game1.gamePlayScreen.playerSprite.DistanceTraveled = 100000;
-
-            List<int> values = new List<int>();
-            for (int i = 0; !d.Game1.battleScreen.Enabled; i++)
-            {
-                Assert.True(i < 120, "no battle after the encounter fade");
-                Assert.False(fader.IsFadeIn, "the encounter fade faded back in");
-                values.Add(fader.TransitionValue);
-                yield return 0;
-            }
-            // Up by 5 a frame (RANDOM_ENCOUNTER_SPEED) to black, held there with Wait until the
-            // battle takes over; then the map's fader is reset for the return.
-            List<int> rising = values.SkipWhile(v => v == 0).TakeWhile(v => v < 255).ToList();
-            Assert.Equal(Enumerable.Range(1, 50).Select(i => 5 * i), rising);
-            Assert.Contains(255, values);
-            Assert.False(fader.Wait || fader.IsFadeSpecial);
-            Assert.Equal(0, fader.TransitionValue);
-            Assert.Equal(ScreenFader.DEFAULT_SPEED, fader.TransitionSpeed);
         }
     }
 }

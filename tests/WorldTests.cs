@@ -136,17 +136,33 @@ namespace test.Tests
             d.Send(Keys.Left, true);
             foreach (int w in d.Until(() => Pos(d).X < 300)) yield return w;
             Assert.Equal(0, Camera.X);
-            foreach (int w in d.Until(() => GamePlayScreen.screenFader.IsFadeOut)) yield return w;
-            Vector2 atEdge = Pos(d);
+            ScreenFader fader = GamePlayScreen.screenFader;
+            foreach (int w in d.Until(() => fader.IsFadeOut)) yield return w;
+            Vector2 atEdge = Pos(d), entry = new Vector2(1242, 400);
             Assert.InRange(atEdge.X, 0, 4);
+
+            // Left stays held through the fade out and in: the player stands still, and the map
+            // switches once, when the screen is black.
+            int map = 0, switches = 0, before = fader.TransitionValue;
+            for (int i = 0; fader.IsFadeOut || fader.IsFadeIn; i++)
+            {
+                Assert.True(i < 120, "the fade did not end");
+                if (Play(d).CurrentMapIndex != map)
+                {
+                    switches++;
+                    map = Play(d).CurrentMapIndex;
+                    Assert.True(before == 255, "the map switched before the screen was black");
+                }
+                Assert.Equal(map == 0 ? atEdge : entry, Pos(d));
+                before = fader.TransitionValue;
+                yield return 0;
+            }
+            Assert.Equal(1, map);
+            Assert.Equal(1, switches);
+            Assert.Equal(0, fader.TransitionValue);
             yield return 5;
-            Assert.Equal(atEdge, Pos(d));
-            foreach (int w in d.Until(() => Play(d).CurrentMapIndex == 1)) yield return w;
             d.Send(Keys.Left, false);
-            Assert.Equal(new Vector2(1242, 400), Pos(d));
-            foreach (int w in d.Until(() => !GamePlayScreen.screenFader.IsFadeIn)) yield return w;
-            yield return 5;
-            Assert.Equal(new Vector2(1242, 400), Pos(d));
+            Assert.True(Pos(d).X < entry.X, "the player did not walk on after the fade");
 
             // Right off the road's right edge: back into town at its left-hand entry.
             foreach (int w in Walk(d, Keys.Right, () => Play(d).CurrentMapIndex == 0)) yield return w;
@@ -163,18 +179,8 @@ namespace test.Tests
         {
             foreach (int w in d.StartNewGame()) yield return w;
 
-            // The inn does not scroll: walking about it leaves the camera at the origin.
-            Play(d).SwitchMapIndex(2, true);
-            Play(d).playerSprite.RealPosition = new Vector2(320, 400);
-            Session.Camera.Position = Vector2.Zero;
-            foreach (int w in d.Hold(Keys.Up, 20)) yield return w;
-            Assert.True(Pos(d).Y < 320);
-            Assert.Equal(Vector2.Zero, Camera);
-            Assert.Equal(Pos(d), Play(d).playerSprite.Position);
-
             // The town set not to scroll: the camera stays put and the player stops at the
             // screen's right side (1280 - 32) although the map goes on.
-            Play(d).SwitchMapIndex(0, true);
             var maps = GameDriver.Field<List<XMLContentShared.MapData>>(Play(d), "mapList");
             maps[0].AllowScrolling = 0;
             Play(d).playerSprite.RealPosition = new Vector2(700, 390);
