@@ -38,22 +38,13 @@ namespace test.Tests
         }
 
         /// <summary>
-        /// From the first map, walks out of the town's left edge; the distance walked is set past
-        /// any encounter threshold first, so the town (no battles) must not start one and the
-        /// road must start one at once.
+        /// WalkIntoAnEncounter with the distance walked set past any encounter threshold first, so
+        /// the town (no battles) must not start one and the road starts one after its fade in.
         /// </summary>
         static IEnumerable<int> WalkToRoadBattle(GameDriver d)
         {
             d.Game1.gamePlayScreen.playerSprite.DistanceTraveled = 5000;
-            d.Send(Keys.Left, true);
-            for (int i = 0; d.Game1.gamePlayScreen.CurrentMapIndex != 1; i++)
-            {
-                Assert.True(i < 600, "the road was not reached");
-                Assert.False(GamePlayScreen.BattleInProgress);
-                yield return 0;
-            }
-            d.Send(Keys.Left, false);
-            foreach (int w in d.Until(() => d.Game1.battleScreen.Enabled, 900)) yield return w;
+            return WalkIntoAnEncounter(d);
         }
 
         /// <summary>
