@@ -122,6 +122,15 @@ namespace test.Tests
                 seen.Add(villager.RealPosition);
             }
             Assert.True(seen.Count > 40, "the villager hardly moved");
+
+            // A one-row walk area on the player's row when the map loads: the villager is placed
+            // on that row, clear of the player.
+            var town = GameDriver.Field<List<XMLContentShared.MapData>>(Play(d), "mapList")[0];
+            int v = System.Array.IndexOf(town.SpriteEvent, 0);
+            town.SpriteRandWalk[2 * v + 1] = 0;
+            town.SpritePosition[2 * v + 1] = (int)Player(d).RealPosition.Y;
+            Play(d).SwitchMapIndex(0, true);
+            Assert.Equal(Player(d).RealPosition.Y, Npc(0).RealPosition.Y);
         }
 
         [Fact]

@@ -138,6 +138,19 @@ namespace test.Tests
             foreach (int w in d.Wait(() => d.Game1.gamePlayScreen.Enabled)) yield return w;
             Assert.False(d.Game1.shopScreen.Enabled);
             Assert.Equal(2, d.Game1.gamePlayScreen.CurrentMapIndex);
+
+            // A shop with no stock: its buy list is empty, Enter there buzzes, G goes back.
+            GamePlayScreen.eventList[2].CommandList = "shop";
+            foreach (int w in d.Press(Keys.B, 10)) yield return w;
+            foreach (int w in d.Press(Keys.B, 10)) yield return w;
+            foreach (int w in d.Wait(() => d.Game1.shopScreen.Enabled)) yield return w;
+            foreach (int w in d.Press(Keys.Enter)) yield return w;
+            foreach (int w in ShopTo(d, ShopMenuScreen.MenuType.Buy)) yield return w;
+            Assert.Empty(buy.MenuItems);
+            foreach (int w in d.Press(Keys.Enter)) yield return w;
+            Assert.Equal(ShopMenuScreen.MenuType.Buy, ShopMenuScreen.menuStatus);
+            foreach (int w in d.Press(Keys.G)) yield return w;
+            foreach (int w in ShopTo(d, ShopMenuScreen.MenuType.BuySell)) yield return w;
         }
 
         [Fact]
@@ -276,7 +289,7 @@ namespace test.Tests
             info.PreviousTime = 3725;
             GamePlayScreen.eventList[7] = null;
             AnimatedSprite added = g.AddSprite("Villager", new Vector2(100, 200));
-            added.Dialogue = "Hello there.";
+            added.Dialogue = "Hello, there: welcome.";
             added.CurrentAnimation = AnimationKey.Left;
             g.AddEventSprite(added);
             yield return 2;
@@ -292,12 +305,14 @@ namespace test.Tests
             Assert.Equal("<Empty>", d.Game1.saveLoadScreen.Menu.MenuItems[0]);
             Assert.Equal(new[] { "Alan", "Jas" }, GameDriver.Field<List<List<string>>>(d.Game1.saveLoadScreen, "partySlotInfo")[1]);
 
-            // Back to the map, everything changed by a new game and another name...
+            // Back to the map, everything changed by a new game, an item the save lacks and another
+            // name...
             foreach (int w in d.Press(Keys.G)) yield return w;
             foreach (int w in d.Wait(() => d.Game1.itemScreen.Enabled)) yield return w;
             foreach (int w in d.Press(Keys.G)) yield return w;
             foreach (int w in d.Wait(() => g.Enabled)) yield return w;
             g.NewGame();
+            g.AddItem("Revive");
             GamePlayScreen.HERO_NAME = "Zed";
             foreach (int w in d.Wait(() => Idle(GamePlayScreen.screenFader))) yield return w;
             string[] changed = Snapshot(d);
@@ -308,6 +323,7 @@ namespace test.Tests
             foreach (int w in SlotFromMenu(d, 7, 1)) yield return w;
             foreach (int w in d.Wait(() => g.Enabled && Idle(GamePlayScreen.screenFader))) yield return w;
             Assert.Equal(saved, Snapshot(d));
+            Assert.Equal(0, GamePlayScreen.itemDict["Revive"].ItemAmount);
             Assert.InRange(info.GameTime, 3725, 3800);
             Assert.Single(GameDriver.Field<Dictionary<int, List<AnimatedSprite>>>(g, "removedSprites")[2]);
         }

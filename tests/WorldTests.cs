@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Input;
 using test.GameComponents;
 using test.GameScreens;
 using test.SpriteClasses;
+using test.TileEngine;
 using Xunit;
 
 namespace test.Tests
@@ -79,6 +80,8 @@ namespace test.Tests
             // Down onto the inn's door: back in town where the player stood before the door.
             foreach (int w in Walk(d, Keys.Down, () => Play(d).CurrentMapIndex == 0)) yield return w;
             Assert.Equal(beforeDoor, Pos(d));
+            // The camera is centred on that place again, inside the town.
+            Assert.Equal(new Vector2(Pos(d).X - 640, 0), Camera);
             Assert.Empty(GameDriver.Field<Stack<PortalInfo>>(Play(d), "portalStack"));
         }
 
@@ -119,6 +122,12 @@ namespace test.Tests
             Assert.Equal(new Vector2(Pos(d).X, 1535), Pos(d));
             Assert.InRange(Pos(d).X, 32, 36);
             Assert.Equal(new Vector2(0, 880), Camera);
+
+            // A tile set on the map's layer is read back at the same column and row.
+            MapLayer layer = GameDriver.Field<TileMap>(Play(d), "map2").getLayerList[MapLayer.BASE_LAYER];
+            Tile wall = new Tile(0, 1, Tile.CollisionType.Unpassable, 0);
+            layer.SetTile(3, 1, wall);
+            Assert.Same(wall, layer.GetTile(3, 1));
         }
 
         [Fact]

@@ -834,7 +834,7 @@ namespace test.GameComponents
                 stopWatch.Start();
             }
             // if pause time has been specified
-            else if (stopWatch.ElapsedMilliseconds / 1000 >= float.Parse(eventComponents[1]))
+            else if (stopWatch.ElapsedMilliseconds / 1000f >= float.Parse(eventComponents[1]))
             {
                 commandQueue.Dequeue();
                 // Reset stops the watch as well, so the next pause starts from zero.

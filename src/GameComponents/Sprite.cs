@@ -155,7 +155,7 @@ namespace test.GameComponents
             IsMonster = true;
         }
 
-        public Sprite(Game game, Texture2D texture, Rectangle sourceRectangle) : base(game)
+        public Sprite(Game game, Texture2D texture, Rectangle sourceRectangle) : this(game, texture)
         {
             this.texture = texture;
             this.sourceRectangle = sourceRectangle;

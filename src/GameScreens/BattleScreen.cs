@@ -126,7 +126,8 @@ namespace test.GameScreens
         public static int CurrentTeamTurn { get { return (int)MathHelper.Clamp(turnIndex, 0, (GameInfo.party.Count - 1)); } set { turnIndex = value; } }
         /// <summary>
         /// The upper clamp bound is Count, not Count-1, so the returned value can equal the list
-        /// length.
+        /// length: a step past the last sprite reads as Count, which ChooseMenuScreen's wrap
+        /// checks rely on.
         /// </summary>
         public static int TargetedTeam { get { return (int)MathHelper.Clamp(targetedTeam, 0, teamSprites.Count); } set { targetedTeam = value; } }
         public static int TargetedEnemy { get { return (int)MathHelper.Clamp(targetedEnemy, 0, monsterSprites.Count); } set { targetedEnemy = value; } }
@@ -1044,6 +1045,8 @@ namespace test.GameScreens
             {
                 if (teamSprites.Contains((SpriteClasses.AnimatedSprite)t.Item2))
                     turn = "player";
+                else
+                    turn = "enemy";
             }
             
             //Else for the rest is enemy

@@ -441,12 +441,12 @@ namespace test.GameScreens
 
                     if (width != 0 || height != 0)
                     {
-                        // This keeps redrawing until the sprite lies more than a sprite's width
-                        // away horizontally and more than its height away vertically from the
-                        // player, so it never spawns overlapping the player; if the walk area
-                        // cannot avoid the player on both axes, the loop never ends. It needs
-                        // playerSprite, so LoadMainCharacter must run before LoadSprites.
-                        while (MathHelper.Distance(npc.RealPosition.X, playerSprite.RealPosition.X) <= playerSprite.Width || 
+                        // This keeps redrawing while the sprite lies within a sprite's width of
+                        // the player horizontally and within its height vertically, so it never
+                        // spawns overlapping the player; if the whole walk area overlaps the
+                        // player, the loop never ends. It needs playerSprite, so
+                        // LoadMainCharacter must run before LoadSprites.
+                        while (MathHelper.Distance(npc.RealPosition.X, playerSprite.RealPosition.X) <= playerSprite.Width && 
                             MathHelper.Distance(npc.RealPosition.Y, playerSprite.RealPosition.Y) <= playerSprite.Height)
                         {
                             npc.RealPosition = new Vector2(spritePosX + rand.Next(width), spritePosY + rand.Next(height));
@@ -880,14 +880,16 @@ namespace test.GameScreens
 
         public void SwitchMap(bool fromSave)
         {
+            int size = (int)Math.Sqrt((double)(mapList[testMapIndex].BaseLayer.Length));
+            TileMap.ChangeDimensions(size);
 
             // set up the initial camera position
             if (!fromSave)
             {
+                playerSprite.RealPosition = playerSprite.NextPosition;
                 Session.Camera.Position.X = playerSprite.RealPosition.X - Engine.ViewportWidth / 2;
                 Session.Camera.Position.Y = playerSprite.RealPosition.Y - Engine.ViewportHeight / 2;
                 Session.Camera.LockCamera();
-                playerSprite.RealPosition = playerSprite.NextPosition;
                 playerSprite.Position = playerSprite.RealPosition - Session.Camera.Position;
                 next = Vector2.Zero;
             }
@@ -907,8 +909,6 @@ namespace test.GameScreens
             }
 
             passable = passableTilesDict[mapList[testMapIndex].TileSet];
-            int size = (int)Math.Sqrt((double)(mapList[testMapIndex].BaseLayer.Length));
-            TileMap.ChangeDimensions(size);
             MapLayer b = new MapLayer(size, size);
             size = (int)Math.Sqrt((double)(mapList[testMapIndex].LayerArray.Length));
             MapLayer c = new MapLayer(size, size);
@@ -1532,10 +1532,10 @@ namespace test.GameScreens
                                 foreach (AnimatedSprite sprite in pair.Value)
                                 {
                                     // Record layout is mapIndex:name:x:y:dialogue:direction, with
-                                    // commas between sprites; a colon or comma inside a name or
-                                    // dialogue would break LoadAddedSpritesFromSave.
+                                    // commas between sprites; the dialogue is escaped, so a colon or
+                                    // comma in it does not break LoadAddedSpritesFromSave.
                                     writer.Write(pair.Key + ":" + sprite.SpriteName + ":" + sprite.RealPosition.X.ToString(CultureInfo.InvariantCulture)
-                                        + ":" + sprite.RealPosition.Y.ToString(CultureInfo.InvariantCulture) + ":" + sprite.Dialogue + ":" + (int)sprite.CurrentAnimation + ",");
+                                        + ":" + sprite.RealPosition.Y.ToString(CultureInfo.InvariantCulture) + ":" + Uri.EscapeDataString(sprite.Dialogue) + ":" + (int)sprite.CurrentAnimation + ",");
                                 }
                             }
 
@@ -1837,7 +1837,7 @@ namespace test.GameScreens
                         {
                             string[] myInfo = sprite.Split(':');
                             AnimatedSprite unSavedSprite = AddSprite(myInfo[1], new Vector2(Single.Parse(myInfo[2], CultureInfo.InvariantCulture), Single.Parse(myInfo[3], CultureInfo.InvariantCulture)));
-                            unSavedSprite.Dialogue = myInfo[4];
+                            unSavedSprite.Dialogue = Uri.UnescapeDataString(myInfo[4]);
                             int currentDir = int.Parse(myInfo[5]);
                             switch(currentDir)
                             {
@@ -1945,6 +1945,8 @@ namespace test.GameScreens
         public void LoadItemsFromSave(string info)
         {
             itemList.Clear();
+            foreach (KeyValuePair<string, GameComponents.Item> pair in itemDict)
+                pair.Value.ItemAmount = 0;
             if (info != null)
             {
                 if (info.Contains(','))
@@ -1957,8 +1959,7 @@ namespace test.GameScreens
                         {
                             string[] myInfo = item.Split(':');
                             // Amounts are assigned, not added, so item totals always match the
-                            // save; items missing from the save keep whatever amount they already
-                            // had.
+                            // save; items missing from the save were set to 0 above.
                             itemList.Add(itemDict[myInfo[0]]);
                             itemDict[myInfo[0]].ItemAmount = int.Parse(myInfo[1]);
                         }

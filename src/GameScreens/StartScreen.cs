@@ -119,8 +119,8 @@ namespace test.GameScreens
             {
                 // Polls all four controller slots. The pad holding Start becomes
                 // LogicalGamerIndex.One for all later input. If several hold it in the same frame,
-                // the highest-numbered pad ends up as player one.
-                for (int i = 0; i < 4; i++)
+                // the lowest-numbered pad is player one.
+                for (int i = 0; i < 4 && !startPressed; i++)
                 {
                     GamePadState state = GamePad.GetState((PlayerIndex)i);
                     if (state.Buttons.Start == ButtonState.Pressed)

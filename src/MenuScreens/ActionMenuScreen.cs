@@ -205,8 +205,8 @@ namespace test.MenuScreens
                                     gameRef.gamePlayScreen.AddItem(BattleScreen.MoveList.Peek().Item1.Split('|')[1].Trim(), savedItemIndex);
                                 BattleScreen.MoveList.Pop();
                             }
-                            // Backing up from slot 0 makes this -1, which the loop condition then
-                            // uses as an index.
+                            // Backing up from slot 0 stores -1, which the CurrentTeamTurn getter
+                            // reads back as 0.
                             BattleScreen.CurrentTeamTurn--;
                             //Teleport to the last alive player
                         } while (BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn].HP == 0 && BattleScreen.CurrentTeamTurn != 0);

@@ -129,13 +129,13 @@ namespace test.MenuScreens
                         if (endMessages.Count != 0)
                         {
                             endMessages.Dequeue();
+
+                            if(endMessages.Count == 0){
+                                HandleBattleEnd();
+                            }
                         }
                         else
                             HandleBattleEnd();
-
-                        if(endMessages.Count == 0){
-                            HandleBattleEnd();
-                        }
                     }
                 }
                 else if ( InputManager.KeyReleased(Keys.Back) || InputManager.ButtonReleased(LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One), Buttons.B) )

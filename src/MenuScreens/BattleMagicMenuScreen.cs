@@ -105,13 +105,13 @@ namespace test.MenuScreens
                 }
             }
 
+            menu.SetMenuItems(menuItems);
+
             //Set the description if a magic exists
             if(player.ActivatedMagicExists)
                 itemDescription = GamePlayScreen.skillDict[MenuItems[menu.SelectedIndex].Split('^')[0]].Desc;
             else
                 itemDescription = "";
-
-            menu.SetMenuItems(menuItems);
             
             //Deal with input
             if (menu.HasFocus)

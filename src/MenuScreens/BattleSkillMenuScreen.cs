@@ -98,10 +98,10 @@ namespace test.MenuScreens
                         this.menuItems.Add(myMovie.Name + "^" + myMovie.Cost + " HP^Usable");
                 }
             }
+            menu.SetMenuItems(menuItems);
             if (myPlayer.ActivatedSkillExists)
                 this.itemDescription = GamePlayScreen.skillDict[this.MenuItems[menu.SelectedIndex].Split('^')[0]].Desc;
             else this.itemDescription = "";
-            menu.SetMenuItems(menuItems);
             if (menu.HasFocus)
             {
                 this.UpdateRan = true;

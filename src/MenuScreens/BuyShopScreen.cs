@@ -152,7 +152,8 @@ namespace test.MenuScreens
                 itemDescription = "";
             menu.SetMenuItems(menuItems);
 
-            numOwned = GameScreens.GamePlayScreen.itemDict[menuItems[menu.SelectedIndex].Split('^')[0]].ItemAmount;
+            // A shop with no stock lists nothing, so there is nothing selected to look up.
+            numOwned = menuItems.Count == 0 ? 0 : GameScreens.GamePlayScreen.itemDict[menuItems[menu.SelectedIndex].Split('^')[0]].ItemAmount;
 
             if (menu.HasFocus)
             {
@@ -163,7 +164,7 @@ namespace test.MenuScreens
                     {
                         // Only one unit has to be affordable here; the quantity step comes next,
                         // and prevStatus tells it the request came from buying.
-                        if (gameRef.gameInfo.Gold >= GameScreens.GamePlayScreen.itemDict[menu.MenuItems[menu.SelectedIndex].Split('^')[0]].ItemCost)
+                        if (menu.MenuItems.Count != 0 && gameRef.gameInfo.Gold >= GameScreens.GamePlayScreen.itemDict[menu.MenuItems[menu.SelectedIndex].Split('^')[0]].ItemCost)
                         {
                             GameScreens.ShopMenuScreen.menuStatus = GameScreens.ShopMenuScreen.MenuType.Quantity;
                             GameScreens.ShopMenuScreen.prevStatus = GameScreens.ShopMenuScreen.MenuType.Buy;
@@ -192,7 +193,7 @@ namespace test.MenuScreens
             {
                 // Members who can equip the selected item's type animate; the rest stop on the
                 // first frame of their first animation.
-                if (gameRef.gameInfo.Party[sprite.SpriteName].equipMatch(
+                if (menu.MenuItems.Count != 0 && gameRef.gameInfo.Party[sprite.SpriteName].equipMatch(
                     GameScreens.GamePlayScreen.itemDict[menu.MenuItems[menu.SelectedIndex].Split('^')[0]].ItemType))
                 {
                     sprite.IsAnimating = true;
@@ -219,8 +220,9 @@ namespace test.MenuScreens
 
             // ItemType is matched against each member's WeaponType or ArmorType, so members who
             // cannot use the item get no mark.
-            selectedEquipType = GameScreens.GamePlayScreen.itemDict[menu.MenuItems[menu.SelectedIndex].Split('^')[0]].EquipType;
-            selectedItemType = GameScreens.GamePlayScreen.itemDict[menu.MenuItems[menu.SelectedIndex].Split('^')[0]].ItemType;
+            // With no stock there is no selected item, and no member gets a mark.
+            selectedEquipType = menu.MenuItems.Count == 0 ? "" : GameScreens.GamePlayScreen.itemDict[menu.MenuItems[menu.SelectedIndex].Split('^')[0]].EquipType;
+            selectedItemType = menu.MenuItems.Count == 0 ? "" : GameScreens.GamePlayScreen.itemDict[menu.MenuItems[menu.SelectedIndex].Split('^')[0]].ItemType;
             Vector2 newPos;
             foreach (AnimatedSprite sprite in spriteList)
             {

@@ -24,8 +24,8 @@ namespace test.MenuScreens
         public StatusMenuScreen(ContentManager Content, Game1 gameRef)
         {
             menuItems = new List<string>();
-            menu = new MenuComponent(spriteFont, 4);
             spriteFont = Content.Load<SpriteFont>("Fonts\\dialogueFont");
+            menu = new MenuComponent(spriteFont, 4);
             borderTexture = Content.Load<Texture2D>(@"Backgrounds\portrait");
             itemWindow = new Rectangle(0, 0,GameMenuScreen.width, GameMenuScreen.height);
             

@@ -675,10 +675,10 @@ namespace test.SpriteClasses
                     monster.Position.Y);
             } else
             {
-                // Example: a target at (100, 200) with a 150x120 texture and an own texture 64
+                // Example: a target at (100, 200) with a 150x120 texture and an own frame 64
                 // high gives (230, 256).
                 DestinationVector = new Vector2(monster.Position.X + monster.Texture.Width - 20,
-                    monster.Position.Y + monster.Texture.Height - Texture.Height);
+                    monster.Position.Y + monster.Texture.Height - Height);
             }
         }
 

@@ -61,12 +61,12 @@ namespace test.TileEngine
         //Sets the tile at specified point to specified tile
         public void SetTile(int x, int y, Tile tile)
         {   
-            map[x,y] = tile;   
+            map[y, x] = tile;   
         }
 
         public void SetTile(int x, int y, int tileIndex, int tileset, Tile.CollisionType tileType, int portalIndex)
         {
-            map[x, y] = new Tile(tileIndex, tileset, tileType, portalIndex);
+            map[y, x] = new Tile(tileIndex, tileset, tileType, portalIndex);
         }
 
         //takes in a 1d array and transforms to 2d to create tile map from
@@ -90,7 +90,7 @@ namespace test.TileEngine
                 portalmap[col, row] = portaldata[i];
             }
 
-            SetFromMap(d2map, portalmap, 1, passable);
+            SetFromMap(d2map, portalmap, tileset, passable);
         }
 
         //takes in the 2d map and sets up the tiles to init-specific tile indices, types, and portals
@@ -101,6 +101,7 @@ namespace test.TileEngine
             {
                 for (int x = 0; x < Math.Sqrt(d2map.Length); x++)
                 {
+                    // d2map is [row, column], so x runs down the rows here and y along them.
                     // passable is indexed by tile index, so every tile index must fall within its
                     // length. A value of 1 makes the tile passable, and anything else makes it
                     // unpassable.
@@ -108,22 +109,22 @@ namespace test.TileEngine
                     {
                         if(portalmap[x,y] == 999)
                         {
-                            SetTile(x, y, d2map[x, y], tileset, Tile.CollisionType.Unpassable, 999);
+                            SetTile(y, x, d2map[x, y], tileset, Tile.CollisionType.Unpassable, 999);
                         }
                         else
                         {
-                            SetTile(x, y, d2map[x, y], tileset, Tile.CollisionType.Unpassable, portalmap[x, y]);
+                            SetTile(y, x, d2map[x, y], tileset, Tile.CollisionType.Unpassable, portalmap[x, y]);
                         }
                     }
                     else
                     {
                         if(portalmap[x,y] == 999)
                         {
-                            SetTile(x, y, d2map[x, y], tileset, Tile.CollisionType.Passable, 999);
+                            SetTile(y, x, d2map[x, y], tileset, Tile.CollisionType.Passable, 999);
                         }
                         else
                         {
-                            SetTile(x, y, d2map[x, y], tileset, Tile.CollisionType.Passable, portalmap[x, y]);
+                            SetTile(y, x, d2map[x, y], tileset, Tile.CollisionType.Passable, portalmap[x, y]);
 
                         }
                         
