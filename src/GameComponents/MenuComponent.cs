@@ -113,7 +113,7 @@ namespace test.GameComponents
             height = menuItems.Count * spriteFont.LineSpacing;
         }
 
-        public void SetPostion(Vector2 position)
+        public void SetPosition(Vector2 position)
         {
             this.position = position;
         }

@@ -63,7 +63,7 @@ namespace test.GameScreens
             Vector2 menuPos = new Vector2
                 ((int)(test.TileEngine.Engine.ViewportWidth * .12),
                  (int)(test.TileEngine.Engine.ViewportHeight * .10));
-            menu.SetPostion(menuPos);
+            menu.SetPosition(menuPos);
             background = new BackgroundComponent(GameRef,
                 Content.Load<Texture2D>(@"Backgrounds/portrait"), DrawMode.Fill);
 

@@ -57,7 +57,7 @@ namespace test.GameScreens
             spriteFont = Content.Load<SpriteFont>(@"Fonts\startFont");
             menu = new MenuComponent(spriteFont,0);
             Vector2 menuPosition = new Vector2((float)(Engine.ViewportWidth / 4), (float)(Engine.ViewportHeight / 2));
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
             menu.NormalColor = Color.Black;
             menu.HiliteColor = Color.DarkBlue;
             background = new BackgroundComponent(GameRef, Content.Load<Texture2D>(@"Backgrounds\background"), DrawMode.Fill);

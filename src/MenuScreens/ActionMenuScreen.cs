@@ -131,7 +131,7 @@ namespace test.MenuScreens
             menu.SetMenuItems(menuItems);
             menuPosition.X = (int)(Engine.ViewportWidth / 2 - menu.Width / 2);
             menuPosition.Y = (int)(Engine.ViewportHeight / 2 - menu.Height / 2);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         public override void UpdateMenu()

@@ -74,7 +74,7 @@ namespace test.MenuScreens
             menuPosition.Y =  TileEngine.Engine.ViewportWidth / 20;
             itemDescription = "";
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
         /// <summary>
         /// Update the items on the menu based on which character is up, and have the open inventory menu work properly

@@ -77,7 +77,7 @@ namespace test.MenuScreens
             menuPosition.Y = Engine.ViewportWidth / 20;
             this.itemDescription = "";
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
         public override void UpdateMenu()
         {

@@ -69,7 +69,7 @@ namespace test.MenuScreens
             menuPosition.X = 137;
             menuPosition.Y = 137;
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         /// <summary>

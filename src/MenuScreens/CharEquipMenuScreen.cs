@@ -54,7 +54,7 @@ namespace test.MenuScreens
             menuPosition.X = 100;
             menuPosition.Y = (int)(Engine.ViewportHeight * 0.1);
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         public override void UpdateMenu()

@@ -60,7 +60,7 @@ namespace test.MenuScreens
             menuPosition.Y = (int)(Engine.ViewportHeight * 0.10);
             
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         public override void UpdateMenu()

@@ -51,7 +51,7 @@ namespace test.MenuScreens
             menuPosition.X = (int)(Engine.ViewportWidth*0.6);
             menuPosition.Y = (int)(Engine.ViewportHeight * 0.1);
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
             menu.ModifiedEmptyVector = true;
         }
 

@@ -59,7 +59,7 @@ namespace test.MenuScreens
             menuPosition.Y = Engine.ViewportWidth / 20;
             itemDescription = "";
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         public override void UpdateMenu()

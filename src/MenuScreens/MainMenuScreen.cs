@@ -92,7 +92,7 @@ namespace test.MenuScreens
             menuPosition.X = GameMenuScreen.width - (GameMenuScreen.width / 4);
             menuPosition.Y = 50;
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         /// <summary>

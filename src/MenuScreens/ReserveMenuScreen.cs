@@ -57,7 +57,7 @@ namespace test.MenuScreens
             menuPosition.X = Engine.ViewportWidth / 2;
             menuPosition.Y = (int)(0.1 * Engine.ViewportHeight);
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(new Vector2(menuPosition.X + portraitSize + 20,
+            menu.SetPosition(new Vector2(menuPosition.X + portraitSize + 20,
                 menuPosition.Y + (portraitSize - spriteFont.LineSpacing) / 2));
         }
 

@@ -58,7 +58,7 @@ namespace test.MenuScreens
             else
                 itemDescription = "";
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         public override void UpdateMenu()

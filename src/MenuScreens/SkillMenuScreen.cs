@@ -62,7 +62,7 @@ namespace test.MenuScreens
             itemDescription = "";
 
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
 
         public override void UpdateMenu()

@@ -74,7 +74,7 @@ namespace test.MenuScreens
             menuPosition.X = (int)(TileEngine.Engine.ViewportWidth / 7);
             menuPosition.Y = (int)(0.1 * TileEngine.Engine.ViewportHeight);
             menu.SetMenuItems(menuItems);
-            menu.SetPostion(menuPosition);
+            menu.SetPosition(menuPosition);
         }
         /// <summary>
         /// Updates the menu.
