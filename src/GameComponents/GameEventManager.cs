@@ -45,7 +45,7 @@ namespace test.GameComponents
         private AnimatedSprite fixedSpriteToMove;
         private Texture2D originalTexture;
         private Animation newAnimation;
-        private AnimationKey originalPosition;
+        private AnimationKey originalAnimation;
         private string battleMap;
         private string[] eventComponents;
         /// <summary>
@@ -94,7 +94,7 @@ namespace test.GameComponents
 
         }
         #endregion
-        #region MyMethod
+        #region StartEvent
         /// <summary>
         /// Takes advantage of blocking calls in the queue to make calculated events happen
         /// </summary>
@@ -102,7 +102,7 @@ namespace test.GameComponents
         /// <param name="mySprite">Sprite that triggered the event</param>
         /// <param name="eventNum">Keep track of the eventNum if needed</param>
         /// <param name="battleMap">The battle map this event occurred on</param>
-        public void myMethod(string eventCommands, AnimatedSprite mySprite, int eventNum, string battleMap)
+        public void StartEvent(string eventCommands, AnimatedSprite mySprite, int eventNum, string battleMap)
         {
             // A non-zero EventStatus marks the event scene; Update sets it back to 0 once the
             // queue runs empty.
@@ -488,23 +488,23 @@ namespace test.GameComponents
         /// <param name="eventComponents">components of the event</param>
         private void PushPlayer(string[] eventComponents)
         {
-            string ds = eventComponents[0];
+            string pushCommand = eventComponents[0];
             // animationLock stays 1 until the push finishes.
             gameScreen.animationLock = 1;
 
             if (playerPush == -1)
             {
-                if (ds.Equals("pushup"))
+                if (pushCommand.Equals("pushup"))
                     playerPush = (int)gameScreen.playerSprite.RealPosition.Y - OFFSETPOS - 15;
-                else if (ds.Equals("pushdown"))
+                else if (pushCommand.Equals("pushdown"))
                     playerPush = (int)gameScreen.playerSprite.RealPosition.Y + OFFSETPOS + 15;
-                else if (ds.Equals("pushleft"))
+                else if (pushCommand.Equals("pushleft"))
                     playerPush = (int)gameScreen.playerSprite.RealPosition.X - OFFSETPOS - 10;
-                else if (ds.Equals("pushright"))
+                else if (pushCommand.Equals("pushright"))
                     playerPush = (int)gameScreen.playerSprite.RealPosition.X + OFFSETPOS + 10;
             }
 
-            if (ds.Equals("pushup") || ds.Equals("pushdown"))
+            if (pushCommand.Equals("pushup") || pushCommand.Equals("pushdown"))
             {
                 // Move returns true once the target is reached. Until then the command stays
                 // queued and is retried each frame.
@@ -517,7 +517,7 @@ namespace test.GameComponents
                 }
 
             }
-            else if (ds.Equals("pushleft") || ds.Equals("pushright"))
+            else if (pushCommand.Equals("pushleft") || pushCommand.Equals("pushright"))
             {
                 if (gameScreen.playerSprite.Move(new Vector2(playerPush, gameScreen.playerSprite.RealPosition.Y)))
                 {
@@ -794,7 +794,7 @@ namespace test.GameComponents
                     // The texture and facing are saved once, on the first frame, so they can be
                     // restored after the single play-through.
                     originalTexture = addedSprite.Texture;
-                    originalPosition = addedSprite.CurrentAnimation;
+                    originalAnimation = addedSprite.CurrentAnimation;
                     // add new animation
                     addedSprite.Texture = gameScreen.Game.Content.Load<Texture2D>(@"Sprites\" + eventComponents[2]);
                     // The Trigger animation is appended to the sprite's animation list. Its index
@@ -813,7 +813,7 @@ namespace test.GameComponents
                 {
                     addedSprite.Animation.Remove(newAnimation);
                     addedSprite.Texture = originalTexture;
-                    addedSprite.CurrentAnimation = originalPosition;
+                    addedSprite.CurrentAnimation = originalAnimation;
                     triggerHelper = 0;
                     newAnimation = null;
                     addedSprite.IsAnimating = false;

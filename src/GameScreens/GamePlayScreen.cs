@@ -90,7 +90,7 @@ namespace test.GameScreens
 
         int[] passable;
         public int CurrentMapIndex { get { return curMapIndex; } }
-        int testMapIndex = 0;
+        int nextMapIndex = 0;
         int curMapIndex = 0;
 
         string tileIn;
@@ -474,8 +474,8 @@ namespace test.GameScreens
                     tempObject.Type, tempObject.Desc,
                     tempObject.BattleOnly,
                     tempObject.Offensive,
-                    (int)tempObject.Cost,
-                    (int)tempObject.LevelReq,
+                    tempObject.Cost,
+                    tempObject.LevelReq,
                     tempObject.AffectedStats);
 
                 skillDict.Add(skill.Name, skill);
@@ -508,7 +508,7 @@ namespace test.GameScreens
             {
                 GameComponents.Item item = new GameComponents.Item(
                     tempObject.ItemName.Replace('_', ' '), tempObject.ItemDesc, tempObject.ItemType, 
-                    tempObject.EquipType, tempObject.ItemStats, (int)tempObject.ItemCost);
+                    tempObject.EquipType, tempObject.ItemStats, tempObject.ItemCost);
                 itemDict.Add(item.ItemName, item);
                 item = null;
             }
@@ -546,8 +546,8 @@ namespace test.GameScreens
             foreach (MonsterData tempObject in monsterList)
             {
                 GameComponents.Monster monster = new GameComponents.Monster(
-                    tempObject.MonsterName, (int)tempObject.Animated, tempObject.BattleMap, tempObject.DropData, tempObject.AttackData, (int)tempObject.Level, (int)tempObject.MaxHP, (int)tempObject.MaxMP,(int)tempObject.Str,(int)tempObject.Def,
-                                    (int)tempObject.MATK, (int)tempObject.Speed, (int)tempObject.Stam);
+                    tempObject.MonsterName, tempObject.Animated, tempObject.BattleMap, tempObject.DropData, tempObject.AttackData, tempObject.Level, tempObject.MaxHP, tempObject.MaxMP,tempObject.Str,tempObject.Def,
+                                    tempObject.MATK, tempObject.Speed, tempObject.Stam);
                 monsterDict.Add(monster.MonsterName, monster);
 
                 if (!battleMapDict.ContainsKey(tempObject.BattleMap))
@@ -790,28 +790,28 @@ namespace test.GameScreens
             
 
             // create two tilemap layers and tiles
-            Texture2D tileMap = Content.Load<Texture2D>("Tiles\\" + mapList[curMapIndex].TileSet);
-            Tileset a = new Tileset(tileMap, tileMap.Width / Engine.TileWidth, tileMap.Height / Engine.TileHeight, Engine.TileWidth, Engine.TileHeight);
+            Texture2D tilesetTexture = Content.Load<Texture2D>("Tiles\\" + mapList[curMapIndex].TileSet);
+            Tileset tileset = new Tileset(tilesetTexture, tilesetTexture.Width / Engine.TileWidth, tilesetTexture.Height / Engine.TileHeight, Engine.TileWidth, Engine.TileHeight);
 
             // Layers are assumed square, so the side is the square root of the tile count; for
             // example, 1600 tiles give 40x40.
-            int size = (int)Math.Sqrt((double)(mapList[curMapIndex].BaseLayer.Length));
-            MapLayer b = new MapLayer(size, size);
-            size = (int)Math.Sqrt((double)(mapList[curMapIndex].LayerArray.Length));
-            MapLayer c = new MapLayer(size, size);
+            int size = (int)Math.Sqrt(mapList[curMapIndex].BaseLayer.Length);
+            MapLayer baseLayer = new MapLayer(size, size);
+            size = (int)Math.Sqrt(mapList[curMapIndex].LayerArray.Length);
+            MapLayer envLayer = new MapLayer(size, size);
             List<MapLayer> layerList = new List<MapLayer>();
             List<Tileset> tilesetList = new List<Tileset>();
             // Both layers share the same tileset; SwitchMap relies on this when it retextures
             // every tileset.
-            tilesetList.Add(a);
-            tilesetList.Add(a);
-            layerList.Add(b);
-            layerList.Add(c);
+            tilesetList.Add(tileset);
+            tilesetList.Add(tileset);
+            layerList.Add(baseLayer);
+            layerList.Add(envLayer);
             
 
             passable = passableTilesDict[mapList[curMapIndex].TileSet];
-            b.SetFromArray(mapList[curMapIndex].BaseLayer, mapList[curMapIndex].PortalLayer, 1, passable);
-            c.SetFromArray(mapList[curMapIndex].LayerArray, mapList[curMapIndex].PortalLayer, 1, passable);
+            baseLayer.SetFromArray(mapList[curMapIndex].BaseLayer, mapList[curMapIndex].PortalLayer, 1, passable);
+            envLayer.SetFromArray(mapList[curMapIndex].LayerArray, mapList[curMapIndex].PortalLayer, 1, passable);
             map2 = new TileMap(tilesetList, layerList, this);
 
             Game1.audioManager.Play(mapList[curMapIndex].MapMusic);
@@ -863,24 +863,24 @@ namespace test.GameScreens
             playerSprite.CurrentAnimation = initialDirection;
             playerSprite.IsAnimating = true;
             playerSprite.SpriteName = "MainCharacter";
-            playerSprite.RealPosition = new Vector2(initialPosition.X, initialPosition.Y);
+            playerSprite.RealPosition = initialPosition;
 
             ResetCamera();
         }
 
         /// <summary>
-        /// Map changes go through testMapIndex; curMapIndex is only updated inside SwitchMap after
+        /// Map changes go through nextMapIndex; curMapIndex is only updated inside SwitchMap after
         /// the new layers are built.
         /// </summary>
         public void SwitchMapIndex(int mapIndex, bool fromSave)
         {
-            testMapIndex = mapIndex;
+            nextMapIndex = mapIndex;
             SwitchMap(fromSave);
         }
 
         public void SwitchMap(bool fromSave)
         {
-            int size = (int)Math.Sqrt((double)(mapList[testMapIndex].BaseLayer.Length));
+            int size = (int)Math.Sqrt(mapList[nextMapIndex].BaseLayer.Length);
             TileMap.ChangeDimensions(size);
 
             // set up the initial camera position
@@ -900,25 +900,25 @@ namespace test.GameScreens
 
 
             // create two tilemap layers and tiles
-            Texture2D tileMap = Content.Load<Texture2D>("Tiles\\" + mapList[testMapIndex].TileSet);
+            Texture2D tilesetTexture = Content.Load<Texture2D>("Tiles\\" + mapList[nextMapIndex].TileSet);
             foreach (Tileset tileSet in map2.getTilesetList)
             {
-                tileSet.TileSetTexture = tileMap;
-                tileSet.TilesHigh = tileMap.Height / tileSet.TileHeight;
-                tileSet.TilesWide = tileMap.Width / tileSet.TileWidth;
+                tileSet.TileSetTexture = tilesetTexture;
+                tileSet.TilesHigh = tilesetTexture.Height / tileSet.TileHeight;
+                tileSet.TilesWide = tilesetTexture.Width / tileSet.TileWidth;
             }
 
-            passable = passableTilesDict[mapList[testMapIndex].TileSet];
-            MapLayer b = new MapLayer(size, size);
-            size = (int)Math.Sqrt((double)(mapList[testMapIndex].LayerArray.Length));
-            MapLayer c = new MapLayer(size, size);
-            map2.getLayerList[0] = b;
-            map2.getLayerList[1] = c;
+            passable = passableTilesDict[mapList[nextMapIndex].TileSet];
+            MapLayer baseLayer = new MapLayer(size, size);
+            size = (int)Math.Sqrt(mapList[nextMapIndex].LayerArray.Length);
+            MapLayer envLayer = new MapLayer(size, size);
+            map2.getLayerList[MapLayer.BASE_LAYER] = baseLayer;
+            map2.getLayerList[MapLayer.ENV_LAYER] = envLayer;
 
-            map2.getLayerList[0].SetFromArray(mapList[testMapIndex].BaseLayer, mapList[testMapIndex].PortalLayer, 1, passable);
-            map2.getLayerList[1].SetFromArray(mapList[testMapIndex].LayerArray, mapList[testMapIndex].PortalLayer, 1, passable);
+            map2.getLayerList[MapLayer.BASE_LAYER].SetFromArray(mapList[nextMapIndex].BaseLayer, mapList[nextMapIndex].PortalLayer, 1, passable);
+            map2.getLayerList[MapLayer.ENV_LAYER].SetFromArray(mapList[nextMapIndex].LayerArray, mapList[nextMapIndex].PortalLayer, 1, passable);
 
-            curMapIndex = testMapIndex;
+            curMapIndex = nextMapIndex;
             Game1.audioManager.PlayMapSwitch(mapList[curMapIndex].MapMusic);
 
             LoadSprites();
@@ -929,7 +929,7 @@ namespace test.GameScreens
             gameDialogue.Update(gameTime);
 
             // SwitchOK marks the point during the fade at which the pending map change in
-            // testMapIndex is performed.
+            // nextMapIndex is performed.
             if (screenFader.SwitchOK)
                 SwitchMap(false);
 
@@ -1004,8 +1004,8 @@ namespace test.GameScreens
                     }
                     else
                     {
-                        testMapIndex = (int)mapList[curMapIndex].NextMap.X;
-                        playerSprite.NextPosition = mapList[testMapIndex].StartLeft;
+                        nextMapIndex = (int)mapList[curMapIndex].NextMap.X;
+                        playerSprite.NextPosition = mapList[nextMapIndex].StartLeft;
                     }
                 }
                 else if (next.X < 0)
@@ -1016,8 +1016,8 @@ namespace test.GameScreens
                     }
                     else
                     {
-                        testMapIndex = (int)mapList[curMapIndex].NextMap.Y;
-                        playerSprite.NextPosition = mapList[testMapIndex].StartRight;
+                        nextMapIndex = (int)mapList[curMapIndex].NextMap.Y;
+                        playerSprite.NextPosition = mapList[nextMapIndex].StartRight;
                     }
                 }
                 else if (next.Y > TileMap.HeightInPixels - playerSprite.Height)
@@ -1026,8 +1026,8 @@ namespace test.GameScreens
                         outOfBounds = false;
                     else
                     {
-                        testMapIndex = (int)mapList[curMapIndex].NextMap.W;
-                        playerSprite.NextPosition = mapList[testMapIndex].StartTop;
+                        nextMapIndex = (int)mapList[curMapIndex].NextMap.W;
+                        playerSprite.NextPosition = mapList[nextMapIndex].StartTop;
                     }
                 }
                 else if (next.Y < 0)
@@ -1036,8 +1036,8 @@ namespace test.GameScreens
                         outOfBounds = false;
                     else
                     {
-                        testMapIndex = (int)mapList[curMapIndex].NextMap.Z;
-                        playerSprite.NextPosition = mapList[testMapIndex].StartBottom;
+                        nextMapIndex = (int)mapList[curMapIndex].NextMap.Z;
+                        playerSprite.NextPosition = mapList[nextMapIndex].StartBottom;
                     }
                 }
 
@@ -1062,10 +1062,10 @@ namespace test.GameScreens
                     {
                         // Two points are sampled along the bottom edge, and either one being
                         // unpassable blocks the move on that layer.
-                        tileIn = map2.getLayerList[MapLayer.BASE_LAYER].GetTile((int)Math.Ceiling((double)((next.X - playerSprite.Width / 10) / Engine.TileWidth)), (int)Math.Ceiling((double)(next.Y / Engine.TileHeight))).TileType.ToString();
-                        tileIn2 = map2.getLayerList[MapLayer.ENV_LAYER].GetTile((int)Math.Ceiling((double)((next.X - playerSprite.Width / 10) / Engine.TileWidth)), (int)Math.Ceiling((double)(next.Y / Engine.TileHeight))).TileType.ToString();
-                        tileIn3 = map2.getLayerList[MapLayer.BASE_LAYER].GetTile((int)Math.Floor((double)(next.X / Engine.TileWidth)), (int)Math.Ceiling((double)(next.Y / Engine.TileHeight))).TileType.ToString();
-                        tileIn4 = map2.getLayerList[MapLayer.ENV_LAYER].GetTile((int)Math.Floor((double)(next.X / Engine.TileWidth)), (int)Math.Ceiling((double)(next.Y / Engine.TileHeight))).TileType.ToString();
+                        tileIn = map2.getLayerList[MapLayer.BASE_LAYER].GetTile((int)Math.Ceiling((next.X - playerSprite.Width / 10) / Engine.TileWidth), (int)Math.Ceiling(next.Y / Engine.TileHeight)).TileType.ToString();
+                        tileIn2 = map2.getLayerList[MapLayer.ENV_LAYER].GetTile((int)Math.Ceiling((next.X - playerSprite.Width / 10) / Engine.TileWidth), (int)Math.Ceiling(next.Y / Engine.TileHeight)).TileType.ToString();
+                        tileIn3 = map2.getLayerList[MapLayer.BASE_LAYER].GetTile((int)Math.Floor(next.X / Engine.TileWidth), (int)Math.Ceiling(next.Y / Engine.TileHeight)).TileType.ToString();
+                        tileIn4 = map2.getLayerList[MapLayer.ENV_LAYER].GetTile((int)Math.Floor(next.X / Engine.TileWidth), (int)Math.Ceiling(next.Y / Engine.TileHeight)).TileType.ToString();
                         if (tileIn3.Equals("Unpassable"))
                             tileIn = "Unpassable";
 
@@ -1075,7 +1075,7 @@ namespace test.GameScreens
                     // The portal tile is taken under the player's horizontal centre; 999 means
                     // none, values up to 1000 are map indices and values above 1000 are event
                     // numbers offset by 1000.
-                    portalIndex = map2.getLayerList[MapLayer.ENV_LAYER].GetTile((int)Math.Floor((double)((next.X + playerSprite.Width / 2) / Engine.TileWidth)), (int)Math.Ceiling((double)(next.Y / Engine.TileHeight))).PortalIndex;
+                    portalIndex = map2.getLayerList[MapLayer.ENV_LAYER].GetTile((int)Math.Floor((next.X + playerSprite.Width / 2) / Engine.TileWidth), (int)Math.Ceiling(next.Y / Engine.TileHeight)).PortalIndex;
                     
                         
                 } 
@@ -1117,7 +1117,7 @@ namespace test.GameScreens
                         if (eventStatus == 0 && eventList[npcSprite.SpriteEvent] != null && npcSprite.SpriteEvent != 0)
                         {
                             handleSpeakingDirection(npcSprite);
-                            gameEvent.myMethod(eventList[npcSprite.SpriteEvent].CommandList, npcSprite, npcSprite.SpriteEvent, mapList[curMapIndex].BattleMap);
+                            gameEvent.StartEvent(eventList[npcSprite.SpriteEvent].CommandList, npcSprite, npcSprite.SpriteEvent, mapList[curMapIndex].BattleMap);
                         }
                         else if(eventStatus == 1) 
                         {
@@ -1157,7 +1157,7 @@ namespace test.GameScreens
                         if (eventStatus == 0 && eventList[npcSprite.SpriteEvent] != null && npcSprite.SpriteEvent != 0)
                         {
                             handleSpeakingDirection(npcSprite);
-                            gameEvent.myMethod(eventList[npcSprite.SpriteEvent].CommandList, npcSprite, npcSprite.SpriteEvent, mapList[curMapIndex].BattleMap);
+                            gameEvent.StartEvent(eventList[npcSprite.SpriteEvent].CommandList, npcSprite, npcSprite.SpriteEvent, mapList[curMapIndex].BattleMap);
                         }
                         else if (eventStatus == 1)
                         {
@@ -1280,7 +1280,7 @@ namespace test.GameScreens
                 }
 
                 screenFader.IsFadeOut = true;
-                testMapIndex = portalIndex;
+                nextMapIndex = portalIndex;
             }
             else if (portalIndex > 1000 && !BattleInProgress)
             {
@@ -1291,11 +1291,11 @@ namespace test.GameScreens
                 {
                     if ((Guide.IsTrialMode == true && portalIndex == 22))
                     {
-                        gameEvent.myMethod(eventList[26].CommandList, playerSprite, 26, mapList[curMapIndex].BattleMap);
+                        gameEvent.StartEvent(eventList[26].CommandList, playerSprite, 26, mapList[curMapIndex].BattleMap);
                     }
                     else
                     {
-                        gameEvent.myMethod(eventList[portalIndex].CommandList, playerSprite, portalIndex, mapList[curMapIndex].BattleMap);
+                        gameEvent.StartEvent(eventList[portalIndex].CommandList, playerSprite, portalIndex, mapList[curMapIndex].BattleMap);
                     }
                 }
             }
@@ -1423,7 +1423,7 @@ namespace test.GameScreens
         /// </summary>
         public int BattleTransition(bool isRandomBattle)
         {
-            int b = 0;
+            int battleStarted = 0;
 
             if (randomBattleTriggered == 0)
             {
@@ -1443,14 +1443,14 @@ namespace test.GameScreens
 
                 if (isRandomBattle)
                 {
-                    gameEvent.myMethod(eventList[RANDOM_BATTLE_EVENT].CommandList, playerSprite, RANDOM_BATTLE_EVENT, mapList[curMapIndex].BattleMap);
+                    gameEvent.StartEvent(eventList[RANDOM_BATTLE_EVENT].CommandList, playerSprite, RANDOM_BATTLE_EVENT, mapList[curMapIndex].BattleMap);
                 }
 
-                b = 1;
+                battleStarted = 1;
                 ResetBattleTransition();
             }
 
-            return b;
+            return battleStarted;
         }
 
         public void ResetBattleTransition()
@@ -1496,7 +1496,7 @@ namespace test.GameScreens
             }
 
             gameEvent.Draw(gameTime);
-            map2.DrawLayer(Game1.spriteBatch, 1, playerSprite);
+            map2.DrawLayer(Game1.spriteBatch, MapLayer.ENV_LAYER, playerSprite);
 
             // Draw dialogue boxes and whatsnot...
             gameDialogue.Draw(Game1.spriteBatch);
@@ -1513,8 +1513,6 @@ namespace test.GameScreens
 
         public void TriggerSave(int index)
         {
-            FileAction saveAction = null;
-
             try
             {
                 if (Global.SaveDevice.IsReady)
@@ -1522,7 +1520,7 @@ namespace test.GameScreens
                     // The save runs asynchronously, so the lambda reads the sprite, item, event
                     // and party state when the device runs it, which may be after this method
                     // returns.
-                    Global.SaveDevice.SaveAsync(Global.containerName, Global.slotList[index], saveAction ?? (saveAction = (stream) =>
+                    Global.SaveDevice.SaveAsync(Global.containerName, Global.slotList[index], (stream) =>
                     {
                         using (StreamWriter writer = new StreamWriter(stream))
                         {
@@ -1631,7 +1629,7 @@ namespace test.GameScreens
                             writer.Write(HERO_NAME);
                             writer.Write('\n');
                         }
-                    }));
+                    });
                 }
             }
             catch (InvalidOperationException)
@@ -1643,13 +1641,11 @@ namespace test.GameScreens
 
         public void TriggerLoad(int index)
         {
-            FileAction loadAction = null;
-
             try
             {
                 if (Global.SaveDevice.FileExists(Global.containerName, Global.slotList[index]))
                 {
-                    Global.SaveDevice.Load(Global.containerName, Global.slotList[index], loadAction ?? (loadAction = (stream) =>
+                    Global.SaveDevice.Load(Global.containerName, Global.slotList[index], (stream) =>
                     {
                         using (StreamReader reader = new StreamReader(stream))
                         {
@@ -1681,7 +1677,7 @@ namespace test.GameScreens
                             LoadPortals(reader.ReadLine());
                             HERO_NAME = reader.ReadLine();
                         }
-                    }));
+                    });
                 }
             }
             catch (InvalidOperationException)
@@ -1723,7 +1719,7 @@ namespace test.GameScreens
 
             SwitchMapIndex(0, true);
             Session.Camera.Position = Vector2.Zero;
-            playerSprite.RealPosition = new Vector2(initialPosition.X, initialPosition.Y);
+            playerSprite.RealPosition = initialPosition;
 
             ResetCamera();
             playerSprite.CurrentAnimation = initialDirection;
@@ -1836,31 +1832,31 @@ namespace test.GameScreens
                         if (!sprite.Equals(""))
                         {
                             string[] myInfo = sprite.Split(':');
-                            AnimatedSprite unSavedSprite = AddSprite(myInfo[1], new Vector2(Single.Parse(myInfo[2], CultureInfo.InvariantCulture), Single.Parse(myInfo[3], CultureInfo.InvariantCulture)));
-                            unSavedSprite.Dialogue = Uri.UnescapeDataString(myInfo[4]);
+                            AnimatedSprite loadedSprite = AddSprite(myInfo[1], new Vector2(Single.Parse(myInfo[2], CultureInfo.InvariantCulture), Single.Parse(myInfo[3], CultureInfo.InvariantCulture)));
+                            loadedSprite.Dialogue = Uri.UnescapeDataString(myInfo[4]);
                             int currentDir = int.Parse(myInfo[5]);
                             switch(currentDir)
                             {
                                 case 0:
-                                    unSavedSprite.CurrentAnimation = AnimationKey.Down;
+                                    loadedSprite.CurrentAnimation = AnimationKey.Down;
                                     break;
                                 case 1:
-                                    unSavedSprite.CurrentAnimation = AnimationKey.Up;
+                                    loadedSprite.CurrentAnimation = AnimationKey.Up;
                                     break;
                                 case 2:
-                                    unSavedSprite.CurrentAnimation = AnimationKey.Left;
+                                    loadedSprite.CurrentAnimation = AnimationKey.Left;
                                     break;
                                 case 3:
-                                    unSavedSprite.CurrentAnimation = AnimationKey.Right;
+                                    loadedSprite.CurrentAnimation = AnimationKey.Right;
                                     break;
                                 default:
-                                    unSavedSprite.CurrentAnimation = AnimationKey.Down;
+                                    loadedSprite.CurrentAnimation = AnimationKey.Down;
                                     break;
                             }
                             
                             // Field 0 is the map index key; it must be below mapList.Count because
                             // addedSprites only has keys for loaded maps.
-                            addedSprites[int.Parse(myInfo[0])].Add(unSavedSprite);
+                            addedSprites[int.Parse(myInfo[0])].Add(loadedSprite);
                         }
                     }
                 }

@@ -75,19 +75,17 @@ namespace test.TileEngine
             // Level data is taken as square, with the side equal to the integer square root of the
             // length. A 100-entry array gives 10x10, and entries beyond size*size are ignored.
             int size = (int)Math.Sqrt(d1map.Length);
-            int width = size;
-            int height = size;
             int[,] d2map = new int[size,size];
             int[,] portalmap = new int[size,size];
 
             for(int i = 0; i < Math.Pow(size,2); i++)
             {
                 // Entry i goes to [i / size, i % size]; with size 10, entry 23 lands at [2, 3].
-                int col = i / size;
-                int row = i % width;
+                int row = i / size;
+                int col = i % size;
 
-                d2map[col, row] = d1map[i];
-                portalmap[col, row] = portaldata[i];
+                d2map[row, col] = d1map[i];
+                portalmap[row, col] = portaldata[i];
             }
 
             SetFromMap(d2map, portalmap, tileset, passable);

@@ -130,8 +130,8 @@ namespace test.TileEngine
                     tile = mapLayers[index].GetTile(x, y);
                     destination.X = (int)(x * Engine.TileWidth - Session.Camera.Position.X);
                     if (tile.TileIndex != 0)
-                        if (index == 0 || tile.TileType == Tile.CollisionType.Passable ||
-                            (index != 0 && (destination.Y > playerSprite.Position.Y)))
+                        if (index == MapLayer.BASE_LAYER || tile.TileType == Tile.CollisionType.Passable ||
+                            (index != MapLayer.BASE_LAYER && (destination.Y > playerSprite.Position.Y)))
 
                             spriteBatch.Draw(
                                 tilesets[tile.Tileset].Texture,                         // texture
