@@ -696,7 +696,7 @@ namespace test.GameComponents
                     // Each companion spawns on the player and walks out to its slot. Its dialogue
                     // comes from field i + 2, so the command needs one dialogue field per
                     // companion after field 1.
-                    addedSprite = gameScreen.AddSprite(tempList[i], new Vector2(gameScreen.playerSprite.RealPosition.X, gameScreen.playerSprite.RealPosition.Y));
+                    addedSprite = gameScreen.AddSprite(tempList[i], gameScreen.playerSprite.RealPosition);
                     addedSprite.RandomDest = temp[i];
                     addedSprite.Dialogue = eventComponents[i + 2];
                     // The keys "partymember0", "partymember1" and so on are what collapseparty

@@ -138,8 +138,8 @@ namespace test.GameComponents
             originalPosition = new Vector2(999,999);
             // Integer division, so an odd size rounds down. A texture 65 pixels wide gives a
             // centre X of 32.
-            center = new Vector2((float)(texture.Width / 2),
-                (float)(texture.Height / 2));
+            center = new Vector2(texture.Width / 2,
+                texture.Height / 2);
             scale = 1.0f;
             rotation = 0.0f;
             sourceRectangle = new Rectangle(0, 0,
@@ -162,8 +162,8 @@ namespace test.GameComponents
             position = Vector2.Zero;
             realPosition = Vector2.Zero;
             velocity = Vector2.Zero;
-            center = new Vector2((float)(sourceRectangle.Width / 2),
-                (float)(sourceRectangle.Height / 2));
+            center = new Vector2(sourceRectangle.Width / 2,
+                sourceRectangle.Height / 2);
             width = sourceRectangle.Width;
             height = sourceRectangle.Height;
             scale = 1.0f;
@@ -442,7 +442,7 @@ namespace test.GameComponents
         /// </summary>
         public virtual void SetBattleStats()
         {
-            if (test.GameInformation.GameInfo.party.ContainsKey(SpriteName))
+            if (GameInformation.GameInfo.party.ContainsKey(SpriteName))
             {
                 HP = GameInformation.GameInfo.party[SpriteName].HP;
                 MP = GameInformation.GameInfo.party[SpriteName].MP;
@@ -470,7 +470,7 @@ namespace test.GameComponents
         /// </summary>
         public virtual void CommitBattleStats()
         {
-            if (test.GameInformation.GameInfo.party.ContainsKey(SpriteName))
+            if (GameInformation.GameInfo.party.ContainsKey(SpriteName))
             {
                 GameInformation.GameInfo.party[SpriteName].HP = HP;
                 GameInformation.GameInfo.party[SpriteName].MP = MP;
@@ -484,7 +484,7 @@ namespace test.GameComponents
         /// </summary>
         protected void BindStats()
         {
-            if (test.GameInformation.GameInfo.party.ContainsKey(SpriteName))
+            if (GameInformation.GameInfo.party.ContainsKey(SpriteName))
             {
                 HP = (int)MathHelper.Clamp(
                     HP, 0, GameInformation.GameInfo.party[SpriteName].MaxHP);
@@ -616,7 +616,7 @@ namespace test.GameComponents
             if (Position.X >= TileEngine.Engine.ViewportWidth * 0.85)
             {
                 Position = new Vector2(Position.X + PUSHBACK, Position.Y);
-                ((SpriteClasses.AnimatedSprite)(object)this).CurrentAnimation = SpriteClasses.AnimationKey.Down;
+                ((SpriteClasses.AnimatedSprite)this).CurrentAnimation = SpriteClasses.AnimationKey.Down;
             }
             else Position = new Vector2(Position.X - PUSHBACK, Position.Y);
 
@@ -653,7 +653,7 @@ namespace test.GameComponents
                 if (Position.X >= TileEngine.Engine.ViewportWidth * 0.85)
                 {
                     Position = new Vector2(Position.X - PUSHBACK, Position.Y);
-                    ((SpriteClasses.AnimatedSprite)(object)this).CurrentAnimation = SpriteClasses.AnimationKey.Left;
+                    ((SpriteClasses.AnimatedSprite)this).CurrentAnimation = SpriteClasses.AnimationKey.Left;
                 }
                 else Position = new Vector2(Position.X + PUSHBACK, Position.Y);
                 Tint = Color.White;
@@ -724,16 +724,16 @@ namespace test.GameComponents
         /// <summary>
         /// Only records the move. CheckMove plays it out over the following frames.
         /// </summary>
-        public virtual void TriggerMove(Sprite monster, string moveString)
+        public virtual void TriggerMove(Sprite target, string moveString)
         {
             MoveString = moveString;
             MoveTriggered = true;
-            EnemySprite = monster;
+            EnemySprite = target;
         }
 
-        public virtual void TriggerSkill(Sprite monster, string moveString)
+        public virtual void TriggerSkill(Sprite target, string moveString)
         {
-            this.TriggerMove(monster, moveString);
+            this.TriggerMove(target, moveString);
         }
 
         /// <summary>
@@ -762,14 +762,12 @@ namespace test.GameComponents
 
                         Game1.audioManager.PlaySpecifiedSound(GameScreens.BattleScreen.moveDictionary[MoveString.Split('|')[1].Trim()].Item3);
 
-                        Tuple<string, int> animationToUse;
-                        animationToUse =
+                        Tuple<string, int> animationToUse =
                             GameScreens.BattleScreen.animationDictionary[
                             GameScreens.BattleScreen.moveDictionary[MoveString.Split('|')[1].Trim()].Item2];
 
-                        Texture2D animationImage;
-                        animationImage =
-                            base.Game.Content.Load<Texture2D>("BattleEffects\\" + animationToUse.Item1);
+                        Texture2D animationImage =
+                            Game.Content.Load<Texture2D>("BattleEffects\\" + animationToUse.Item1);
 
                         // The effect image is a horizontal strip of equal frames. A strip 480
                         // pixels wide with 6 frames gives frames 80 pixels wide.

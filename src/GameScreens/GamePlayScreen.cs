@@ -1234,7 +1234,7 @@ namespace test.GameScreens
             else if (animationLock == 0)
                 playerSprite.IsAnimating = false;
             
-            Vector2 oldRealPosition = new Vector2(playerSprite.RealPosition.X, playerSprite.RealPosition.Y);
+            Vector2 oldRealPosition = playerSprite.RealPosition;
 
             if (tileIn.Equals("Passable") && tileIn2.Equals("Passable") && !spriteDetected
                 && indoorCaseCheck() && !outOfBoundsStopCamera && !screenFader.IsFadeOut && !screenFader.IsFadeIn

@@ -26,7 +26,7 @@ namespace test.SpriteClasses
         // Holds the speed at which the sprite's position changes
         private float speed = 3f;
 
-        private bool cr;
+        private bool allowRandomWalk;
         private AnimationKey currentAnimation;
         private AnimationKey originalAnimation;
         private AnimationKey savedAnimation;
@@ -48,7 +48,7 @@ namespace test.SpriteClasses
 
         // Vector to keep track of where to move in battle
         private Vector2 destinationVector;
-        private bool cs;
+        private bool skillTriggered;
 
         // For randomwalks
         private Random rand;
@@ -140,7 +140,7 @@ namespace test.SpriteClasses
             set { randomArea = value; }
         }
 
-        public bool AllowRandomWalk { get => cr; set => cr = value; }
+        public bool AllowRandomWalk { get => allowRandomWalk; set => allowRandomWalk = value; }
 
         public float Speed
         {
@@ -190,7 +190,7 @@ namespace test.SpriteClasses
             get { return animationTriggered; }
         }
 
-        public bool SkillTriggered { get => cs; set => cs = value; }
+        public bool SkillTriggered { get => skillTriggered; set => skillTriggered = value; }
 
         /// <summary>
         /// Updates the sprite's current animation and animation pusher
@@ -363,7 +363,7 @@ namespace test.SpriteClasses
             float tempX1 = realPosition.X - Session.Camera.Speed;
             float tempY = realPosition.Y + Session.Camera.Speed;
             float tempY1 = realPosition.Y - Session.Camera.Speed;
-            Vector2 oldVector = new Vector2(realPosition.X, realPosition.Y);
+            Vector2 oldVector = realPosition;
 
             if (realPosition.Y < randomDest.Y
     && MathHelper.Distance(realPosition.Y, randomDest.Y) > Session.Camera.Speed)
@@ -582,7 +582,7 @@ namespace test.SpriteClasses
                     Game1.audioManager.PlaySpecifiedSound(soundString);
                 Tuple<string, int> tuple = BattleScreen.animationDictionary[BattleScreen.moveDictionary[this.MoveString.Split('|')[1].Trim()].Item2];
                 // Load the hit effect sprite
-                Texture2D hitEffecttexture = base.Game.Content.Load<Texture2D>("BattleEffects/" + tuple.Item1);
+                Texture2D hitEffecttexture = Game.Content.Load<Texture2D>("BattleEffects/" + tuple.Item1);
                 MoveEffect = new HitEffect(this.myGame, hitEffecttexture, tuple.Item2,
                 hitEffecttexture.Width / tuple.Item2, hitEffecttexture.Height);
                 Vector2 tempVec = Vector2.Zero;
@@ -665,32 +665,31 @@ namespace test.SpriteClasses
         /// An animated target is approached to its exact position. Otherwise the sprite stands 20
         /// px inside the target's right edge, with its bottom aligned to the target's bottom.
         /// </summary>
-        public override void TriggerMove(Sprite monster, string moveString)
+        public override void TriggerMove(Sprite target, string moveString)
         {
-            base.TriggerMove(monster, moveString);
-            if (monster is AnimatedSprite)
+            base.TriggerMove(target, moveString);
+            if (target is AnimatedSprite)
             {
                 // Makes sprites get right next to each other
-                DestinationVector = new Vector2(monster.Position.X,
-                    monster.Position.Y);
+                DestinationVector = target.Position;
             } else
             {
                 // Example: a target at (100, 200) with a 150x120 texture and an own frame 64
                 // high gives (230, 256).
-                DestinationVector = new Vector2(monster.Position.X + monster.Texture.Width - 20,
-                    monster.Position.Y + monster.Texture.Height - Height);
+                DestinationVector = new Vector2(target.Position.X + target.Texture.Width - 20,
+                    target.Position.Y + target.Texture.Height - Height);
             }
         }
 
         // Only for animated sprites (for now)
-        public override void TriggerSkill(Sprite monster, string moveString)
+        public override void TriggerSkill(Sprite target, string moveString)
         {
             // A skill moves only horizontally to SkillStopX at the original Y, not up to the
             // enemy.
             MoveString = moveString;
             MoveTriggered = true;
             SkillTriggered = true;
-            EnemySprite = monster;
+            EnemySprite = target;
             DestinationVector = new Vector2(this.SkillStopX, this.OriginalPosition.Y);
         }
 
