@@ -76,7 +76,7 @@ namespace test.GameComponents
         /// </summary>
         public void Use(Sprite target)
         {
-            double percentRevived = GameInfo.IsRevivalItem(ItemName);
+            double percentRevived = GameInfo.RevivalFraction(ItemName);
             if (percentRevived != 0 && target.HP <= 0)
                 target.HP = (int)(GameInfo.party[target.SpriteName].MaxHP * percentRevived);
 
@@ -95,7 +95,7 @@ namespace test.GameComponents
         /// </summary>
         public void Use(Player target)
         {
-            double percentRevived = GameInfo.IsRevivalItem(ItemName);
+            double percentRevived = GameInfo.RevivalFraction(ItemName);
             if (percentRevived != 0)
             {
                 if (target.HP <= 0)

@@ -114,11 +114,11 @@ namespace test.GameComponents
             int idx = rand.Next(dropList.Count - 1);
             string drop = "None";
 
-            foreach (string attackData in dropList)
+            foreach (string dropData in dropList)
             {
-                if (randNum <= int.Parse(attackData.Split('|')[1].Trim()))
+                if (randNum <= int.Parse(dropData.Split('|')[1].Trim()))
                 {
-                    drop = attackData.Split('|')[0].Trim();
+                    drop = dropData.Split('|')[0].Trim();
                     break;
                 }
             }

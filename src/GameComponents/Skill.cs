@@ -145,7 +145,7 @@ namespace test.GameComponents
 
             // A non-zero value is the fraction of MaxHP restored. Only a downed target other than
             // the user is revived, and its HP is set rather than added; e.g. 0.5 of 200 gives 100.
-            double percentRevived = GameInformation.GameInfo.IsRevivalItem(Name);
+            double percentRevived = GameInformation.GameInfo.RevivalFraction(Name);
             if (percentRevived != 0)
             {
                 if (target.HP <= 0 && !target.Equals(source))
@@ -161,26 +161,26 @@ namespace test.GameComponents
             {
                 if (AffectedStats[i] != 0)
                 {
-                    if (0 == i) { 
+                    if ((int)StatType.hp == i) { 
                         target.HP += affectPower;
                         target.NextDamageShow = true;
                     }
-                    if (1 == i)
+                    if ((int)StatType.mp == i)
                         target.MP += affectPower;
 
-                    if (4 == i) {
+                    if ((int)StatType.str == i) {
                         target.Str += affectPower;
                     }
 
-                    if (5 == i)
+                    if ((int)StatType.def == i)
                     {
                         target.Def += affectPower;
                     }
-                    if (6 == i)
+                    if ((int)StatType.matk == i)
                         target.MATK += affectPower;
-                    if (7 == i)
+                    if ((int)StatType.speed == i)
                         target.BattleSpeed += affectPower;
-                    if (8 == i)
+                    if ((int)StatType.stam == i)
                         target.Stam += affectPower;
                 }
             }
@@ -230,7 +230,7 @@ namespace test.GameComponents
                 source.HP -= Cost;
             }
 
-            double percentRevived = GameInformation.GameInfo.IsRevivalItem(Name);
+            double percentRevived = GameInformation.GameInfo.RevivalFraction(Name);
             if (percentRevived != 0)
             {
                 if (target.HP <= 0 && !target.Equals(source))
@@ -244,11 +244,11 @@ namespace test.GameComponents
                     {
                         if (AffectedStats[i] != 0)
                         {
-                            if (0 == i)
+                            if ((int)StatType.hp == i)
                             {
                                 target.HP += affectPower;
                             }
-                            if (1 == i)
+                            if ((int)StatType.mp == i)
                                 target.MP += affectPower;
                         }
                     }

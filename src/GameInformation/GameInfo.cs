@@ -32,7 +32,7 @@ namespace test.GameInformation
         private double previousTotalTime;       // The total time played in all previous situations.
         private double totalTime;               // The total time the player has played the game.
         /// <summary>
-        /// Static so the static IsRevivalItem and other screens share them; each new GameInfo
+        /// Static so the static RevivalFraction and other screens share them; each new GameInfo
         /// replaces all three dictionaries.
         /// </summary>
         public static Dictionary<string, Player> party; // The party.
@@ -202,7 +202,7 @@ namespace test.GameInformation
         /// <summary>
         /// Returns the fraction for a revival item, or 0 when the name is not a revival item.
         /// </summary>
-        public static double IsRevivalItem(string item)
+        public static double RevivalFraction(string item)
         {
             double returnVal = 0;
             if (revivalItems.ContainsKey(item))

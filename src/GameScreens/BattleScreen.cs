@@ -368,7 +368,7 @@ namespace test.GameScreens
                 // The first component is not a monster name, so named monsters start at index 1.
                 // The count is clamped to 1..3 to match monsterPositionList. Example: 5 components
                 // give 3 monsters, and the extra names are ignored.
-                monsterNum = (int) MathHelper.Clamp((eventComponents.Length - 1), 1, 3);
+                monsterNum = (int) MathHelper.Clamp((eventComponents.Length - 1), 1, MAXMONSTERNUM);
             }
 
             //Now that battleInfo contains information for only monsters, search and match names to produce sprites. 
@@ -844,7 +844,7 @@ namespace test.GameScreens
                         Tuple3<String, Sprite, Sprite> tmpMove = moveList.Peek();
 
                         //Check to see if oponent is legit for revival item
-                        double isRevival = GameInformation.GameInfo.IsRevivalItem(tmpMove.Item1.Split('|')[1].Trim());
+                        double revivalFraction = GameInformation.GameInfo.RevivalFraction(tmpMove.Item1.Split('|')[1].Trim());
 
                         // Each move runs in two phases across frames. While TurnTriggered is
                         // false, the move is started once. After that, the code waits until the
@@ -885,7 +885,7 @@ namespace test.GameScreens
 
                                             //Body swap to monsters only if the target is Player and 
                                             //it is NOT a the revival item.
-                                            if (!(tmpMove.Item3.IsMonster) && isRevival == 0)
+                                            if (!(tmpMove.Item3.IsMonster) && revivalFraction == 0)
                                             {
                                                 foreach (AnimatedSprite s in teamSprites)
                                                 {
@@ -906,7 +906,7 @@ namespace test.GameScreens
                                             {
                                                 //If Player monster that got revival or you are using something to
                                                 //revive your team... pop the stack [just make sure there are no nullptr issues]
-                                                if (isRevival != 0)
+                                                if (revivalFraction != 0)
                                                 {
                                                     HandleTrigger(tmpMove, tmpMove.Item3);
                                                 }
@@ -977,7 +977,7 @@ namespace test.GameScreens
                                 else if (nextTurnWatch.ElapsedMilliseconds >= TURN_DONE_DELAY)
                                 {
                                     //If Player dead, postpone move. This is where the move sets in.
-                                    if (isRevival != 0)
+                                    if (revivalFraction != 0)
                                     {
                                         // A revival takes effect only after the user's animation
                                         // has finished. The item or skill is applied, the target's

@@ -98,11 +98,11 @@ namespace test.MenuScreens
                     {
                         // A revival item on a living member is refused; otherwise the item is used
                         // only when the target is alive or the item revives.
-                        if (playerAlive() && GameInfo.IsRevivalItem(GamePlayScreen.itemList[GameMenuScreen.prevIndex].ItemName) != 0)
+                        if (playerAlive() && GameInfo.RevivalFraction(GamePlayScreen.itemList[GameMenuScreen.prevIndex].ItemName) != 0)
                         {
                             Game1.audioManager.PlayBuzzSound();
                         }
-                        else if (playerAlive() || GameInfo.IsRevivalItem(GamePlayScreen.itemList[GameMenuScreen.prevIndex].ItemName) != 0)
+                        else if (playerAlive() || GameInfo.RevivalFraction(GamePlayScreen.itemList[GameMenuScreen.prevIndex].ItemName) != 0)
                         {
                             GamePlayScreen.itemList[GameMenuScreen.prevIndex].Use(gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]]);
 
@@ -192,15 +192,15 @@ namespace test.MenuScreens
                     {
                         Skill magic = GamePlayScreen.skillDict[GameMenuScreen.magicMenuScreen.SelectedMagic];
 
-                        double revItem = GameInfo.IsRevivalItem(magic.Name);
+                        double revivalFraction = GameInfo.RevivalFraction(magic.Name);
 
                         // Non-reviving magic cannot target a knocked-out member, and reviving
                         // magic cannot target a living one.
-                        if (revItem == 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP <= 0)
+                        if (revivalFraction == 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP <= 0)
                         {
                             Game1.audioManager.PlayBuzzSound();
                         }
-                        else if (revItem != 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP > 0)
+                        else if (revivalFraction != 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP > 0)
                         {
                             Game1.audioManager.PlayBuzzSound();
                         }
@@ -218,13 +218,13 @@ namespace test.MenuScreens
                     {
                         Skill skill = GamePlayScreen.skillDict[GameMenuScreen.skillMenuScreen.SelectedSkill];
 
-                        double revItem = GameInfo.IsRevivalItem(skill.Name);
+                        double revivalFraction = GameInfo.RevivalFraction(skill.Name);
 
-                        if (revItem == 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP <= 0)
+                        if (revivalFraction == 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP <= 0)
                         {
                             Game1.audioManager.PlayBuzzSound();
                         }
-                        else if (revItem != 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP > 0)
+                        else if (revivalFraction != 0 && gameRef.gameInfo.Party[menuItems[menu.SelectedIndex].Split('\n')[0]].HP > 0)
                         {
                             Game1.audioManager.PlayBuzzSound();
                         }

@@ -172,7 +172,7 @@ namespace test.MenuScreens
                     // Menu entries are split on '^', and only the part before the first '^' is
                     // used as the name. Revival entries are accepted only on a target whose HP is
                     // 0 or below.
-                    if (GameInfo.IsRevivalItem(objA) != 0 && targeted_enemy.HP > 0)
+                    if (GameInfo.RevivalFraction(objA) != 0 && targeted_enemy.HP > 0)
                     {
                         allowed = false;
                     }
@@ -197,7 +197,7 @@ namespace test.MenuScreens
 
                     objB = BattleScreen.battleMagicMenuScreen.MenuItems[BattleScreen.battleMagicMenuScreen.Menu.SelectedIndex].Split('^')[0];
                     // Same revival rule as for items, with no inventory change.
-                    if (GameInfo.IsRevivalItem(objB) != 0 && targeted_enemy.HP > 0)
+                    if (GameInfo.RevivalFraction(objB) != 0 && targeted_enemy.HP > 0)
                         allowed = false;
                     else
                         BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Magic|" + objB, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], targeted_enemy));
@@ -210,7 +210,7 @@ namespace test.MenuScreens
                         targeted_enemy = BattleScreen.monsterSprites[BattleScreen.TargetedEnemy];
 
                     objB = BattleScreen.battleSkillMenuScreen.MenuItems[BattleScreen.battleSkillMenuScreen.Menu.SelectedIndex].Split('^')[0];
-                    if (GameInfo.IsRevivalItem(objB) != 0 && targeted_enemy.HP > 0)
+                    if (GameInfo.RevivalFraction(objB) != 0 && targeted_enemy.HP > 0)
                         allowed = false;
                     else
                         BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Skill|"+objB, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], targeted_enemy));

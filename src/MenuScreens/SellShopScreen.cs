@@ -69,7 +69,7 @@ namespace test.MenuScreens
             {
                 // Fields are joined with '^': name, amount, half the item's cost in G, and the
                 // literal "null" as the last field.
-                menuItems.Add(item.ItemName + '^' + item.ItemAmount + '^' + item.ItemCost/2 + " G" + '^' + "null");
+                menuItems.Add(item.ItemName + '^' + item.ItemAmount + '^' + item.ItemCost / GameInformation.GameInfo.SHOPSELLVALUE + " G" + '^' + "null");
             }
             if (GamePlayScreen.itemList.Count != 0)
                 itemDescription = GamePlayScreen.itemList[menu.SelectedIndex].ItemDesc;
