@@ -129,8 +129,8 @@ namespace test.MenuScreens
             selectionWindow.X = Engine.ViewportWidth / 2 - selectionWindow.Width / 2;
             selectionWindow.Y = Engine.ViewportHeight / 2 - selectionWindow.Height / 2;
             menu.SetMenuItems(menuItems);
-            menuPosition.X = (int)(Engine.ViewportWidth / 2 - menu.Width / 2);
-            menuPosition.Y = (int)(Engine.ViewportHeight / 2 - menu.Height / 2);
+            menuPosition.X = Engine.ViewportWidth / 2 - menu.Width / 2;
+            menuPosition.Y = Engine.ViewportHeight / 2 - menu.Height / 2;
             menu.SetPosition(menuPosition);
         }
 

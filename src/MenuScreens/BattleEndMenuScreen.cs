@@ -201,10 +201,10 @@ namespace test.MenuScreens
             if (!backStopWatch.IsRunning && UpdateRan && endMessages.Count != 0)
             {
                 Game1.spriteBatch.Draw(windowTexture, selectionWindow, Color.White);
-                string test = endMessages.Peek();
-                Game1.spriteBatch.DrawString(spriteFont, test ,
-                    new Vector2((int)(selectionWindow.X + selectionWindow.Width / 2 - spriteFont.MeasureString(test).X / 2),
-                        (int)(selectionWindow.Y + selectionWindow.Height / 2 - spriteFont.MeasureString(test).Y / 2)), Color.White);
+                string message = endMessages.Peek();
+                Game1.spriteBatch.DrawString(spriteFont, message ,
+                    new Vector2((int)(selectionWindow.X + selectionWindow.Width / 2 - spriteFont.MeasureString(message).X / 2),
+                        (int)(selectionWindow.Y + selectionWindow.Height / 2 - spriteFont.MeasureString(message).Y / 2)), Color.White);
             }
 
         }

@@ -39,7 +39,7 @@ namespace test.MenuScreens
 
             windowTexture = new Texture2D(gameRef.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
             windowTexture.SetData(new[] { new Color(0, 0, 0, 255) });
-            itemWindow = new Rectangle(0, 0, (int)Engine.ViewportWidth, (int)Engine.ViewportHeight);
+            itemWindow = new Rectangle(0, 0, Engine.ViewportWidth, Engine.ViewportHeight);
 
             UpdateRan = false;
         }
@@ -86,7 +86,7 @@ namespace test.MenuScreens
             // With an empty item list the description stays blank, because indexing by
             // SelectedIndex would fail.
             if (GamePlayScreen.itemList.Count != 0)
-                itemDescription = (GamePlayScreen.itemList[menu.SelectedIndex] as Item).ItemDesc;
+                itemDescription = GamePlayScreen.itemList[menu.SelectedIndex].ItemDesc;
             else
                 itemDescription = "";
 

@@ -25,7 +25,7 @@ namespace test.MenuScreens
         private Texture2D windowTexture;
         private Vector2 menuPosition;
         private Rectangle itemWindow;
-        private bool co;
+        private bool updateRan;
         private string itemDescription = "";
         private Game1 gameRef;
 
@@ -66,8 +66,8 @@ namespace test.MenuScreens
         /// </summary>
         public bool UpdateRan
         {
-            get { return this.co; }
-            set { this.co = value; }
+            get { return this.updateRan; }
+            set { this.updateRan = value; }
         }
 
         public override void LoadMenu()
@@ -85,17 +85,17 @@ namespace test.MenuScreens
             // member's current HP.
             this.menuItems.Clear();
             Player myPlayer = gameRef.gameInfo.Party[BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn].SpriteName];
-            foreach (Skill myMovie in myPlayer.SkillList)
+            foreach (Skill skill in myPlayer.SkillList)
             {
-                if (myPlayer.SkillActivated(myMovie) && myMovie.Type.Equals("Skill"))
+                if (myPlayer.SkillActivated(skill) && skill.Type.Equals("Skill"))
                 {
                     // Entries read "name^cost HP^flag". Later, Split('^')[0] recovers the name as
                     // the skillDict key, so skill names must not contain '^'. HP must be strictly
                     // greater than the cost: with HP 10 and cost 10 the skill is not usable.
-                    if(myPlayer.HP <= myMovie.Cost)
-                        this.menuItems.Add(myMovie.Name + "^" + myMovie.Cost + " HP^");
+                    if(myPlayer.HP <= skill.Cost)
+                        this.menuItems.Add(skill.Name + "^" + skill.Cost + " HP^");
                     else
-                        this.menuItems.Add(myMovie.Name + "^" + myMovie.Cost + " HP^Usable");
+                        this.menuItems.Add(skill.Name + "^" + skill.Cost + " HP^Usable");
                 }
             }
             menu.SetMenuItems(menuItems);

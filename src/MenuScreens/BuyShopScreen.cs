@@ -21,8 +21,8 @@ namespace test.MenuScreens
 
         protected SpriteFont spriteFont;
         Texture2D borderTexture,
-            meraUp,
-            meraDown;
+            increaseArrow,
+            decreaseArrow;
         Vector2 menuPosition,
             numOwnedPos;
         Rectangle itemWindow;
@@ -45,8 +45,8 @@ namespace test.MenuScreens
             spriteFont = Content.Load<SpriteFont>(@"Fonts\dialogueFont");
             menu = new ItemMenuComponent(spriteFont, 1, 12, 1, "");
             borderTexture = Content.Load<Texture2D>(@"Backgrounds\descBG");
-            meraUp = Content.Load<Texture2D>(@"Sprites\UI\increase_arrow");
-            meraDown = Content.Load<Texture2D>(@"Sprites\UI\decrease_arrow");
+            increaseArrow = Content.Load<Texture2D>(@"Sprites\UI\increase_arrow");
+            decreaseArrow = Content.Load<Texture2D>(@"Sprites\UI\decrease_arrow");
             itemWindow = new Rectangle(0, 0, GameScreens.ShopMenuScreen.width, GameScreens.ShopMenuScreen.height);
             spriteList = new List<AnimatedSprite>();
             numOwned = 0;
@@ -273,11 +273,11 @@ namespace test.MenuScreens
         }
         public void DrawIncrease(Vector2 position)
         {
-            Game1.spriteBatch.Draw(meraUp, position, Color.White);
+            Game1.spriteBatch.Draw(increaseArrow, position, Color.White);
         }
         public void DrawDecrease(Vector2 position)
         {
-            Game1.spriteBatch.Draw(meraDown, position, Color.White);
+            Game1.spriteBatch.Draw(decreaseArrow, position, Color.White);
         }
         public void DrawEqual(Vector2 position)
         {

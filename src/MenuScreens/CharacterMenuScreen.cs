@@ -35,7 +35,7 @@ namespace test.MenuScreens
             spriteFont = Content.Load<SpriteFont>("Fonts/charMenuFont");
             menu = new MenuComponent(spriteFont, 6);
             borderTexture = Content.Load<Texture2D>("Backgrounds/portrait");
-            itemWindow = new Rectangle(0, 0, (int)GameMenuScreen.width, (int)GameMenuScreen.height);
+            itemWindow = new Rectangle(0, 0, GameMenuScreen.width, GameMenuScreen.height);
 
             lineSpacing = (int)(Engine.ViewportHeight * 0.28);
             
@@ -82,7 +82,7 @@ namespace test.MenuScreens
                      
             foreach (KeyValuePair<string, Player> entry in gameRef.gameInfo.Party)
             {
-                menuItems.Add((entry.Value as Player).returnBriefStatus());
+                menuItems.Add(entry.Value.returnBriefStatus());
             }
 
             menu.SetMenuItems(menuItems);
@@ -268,24 +268,20 @@ namespace test.MenuScreens
         public override void DrawMenu()
         {
             Game1.spriteBatch.Draw(borderTexture, itemWindow, Color.White);
-            Vector2 position = Vector2.Zero;
-            position.X = Engine.ViewportWidth / 2;
-            position.Y = (int)menuPosition.Y;
             int eachPos = (int)menuPosition.Y;
             foreach (KeyValuePair<string, Player> entry in gameRef.gameInfo.Party)
             {
-                Rectangle window = new Rectangle(100, eachPos, (int)Engine.ViewportWidth / 8, (int)Engine.ViewportWidth / 8);
+                Rectangle window = new Rectangle(100, eachPos, Engine.ViewportWidth / 8, Engine.ViewportWidth / 8);
                 // The portrait asset name is built from the member's Name, so every party member
                 // needs a matching "Portraits/menu...Portrait" asset.
-                portraitTexture = Content.Load<Texture2D>("Portraits/menu" + (entry.Value as Player).Name + "Portrait");
+                portraitTexture = Content.Load<Texture2D>("Portraits/menu" + entry.Value.Name + "Portrait");
                 Game1.spriteBatch.Draw(portraitTexture, window, Color.White);
 
-                if ((entry.Value as Player).HP <= 0)
+                if (entry.Value.HP <= 0)
                 {
                     Game1.spriteBatch.DrawString(spriteFont, "*KNOCKED OUT*", new Vector2(GameMenuScreen.width / 2, eachPos), Color.Yellow);
                 }
 
-                position.Y += (int)lineSpacing;
                 eachPos += lineSpacing;
             }
             menu.Draw(Game1.spriteBatch, lineSpacing, menu.Highlight);

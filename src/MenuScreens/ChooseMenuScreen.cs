@@ -157,63 +157,63 @@ namespace test.MenuScreens
                 // This stays true unless a revival entry is aimed at a living target. A rejected
                 // choice pushes nothing, keeps this menu open and plays the buzz sound.
                 bool allowed = true;            //if selection is valid, then selected target
-                Sprite targeted_enemy = null;
-                string objA, objB;
+                Sprite target = null;
+                string itemName, moveName;
 
                 if (BattleScreen.PrevStatus == BattleScreen.MenuType.Item)
                 {
                     if (targetingTeam)
-                        targeted_enemy = BattleScreen.teamSprites[BattleScreen.TargetedTeam];
+                        target = BattleScreen.teamSprites[BattleScreen.TargetedTeam];
                     else
-                        targeted_enemy = BattleScreen.monsterSprites[BattleScreen.TargetedEnemy];
+                        target = BattleScreen.monsterSprites[BattleScreen.TargetedEnemy];
 
                     //get info about object being used
-                    objA = BattleScreen.battleItemMenuScreen.MenuItems[BattleScreen.battleItemMenuScreen.Menu.SelectedIndex].Split('^')[0];
+                    itemName = BattleScreen.battleItemMenuScreen.MenuItems[BattleScreen.battleItemMenuScreen.Menu.SelectedIndex].Split('^')[0];
                     // Menu entries are split on '^', and only the part before the first '^' is
                     // used as the name. Revival entries are accepted only on a target whose HP is
                     // 0 or below.
-                    if (GameInfo.RevivalFraction(objA) != 0 && targeted_enemy.HP > 0)
+                    if (GameInfo.RevivalFraction(itemName) != 0 && target.HP > 0)
                     {
                         allowed = false;
                     }
                     else                        //only add if the item is not invalid (can't be revival item and target health above 0)
                     {
-                        BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Item|"+objA, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], targeted_enemy));
+                        BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Item|"+itemName, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], target));
 
                         //get index of the item based on the selected description of the battle item menu
-                        BattleScreen.actionMenuScreen.SavedItemIndex = gameRef.gamePlayScreen.GetItemIndex(objA);
+                        BattleScreen.actionMenuScreen.SavedItemIndex = gameRef.gamePlayScreen.GetItemIndex(itemName);
                         // This runs after GetItemIndex, so the index is taken while the item is
                         // still listed. The item leaves the inventory as soon as it is chosen,
                         // before the move runs.
-                        gameRef.gamePlayScreen.RemoveItem(objA);     //remove the item from the inventory
+                        gameRef.gamePlayScreen.RemoveItem(itemName);     //remove the item from the inventory
                     }
                 }
                 else if (BattleScreen.PrevStatus == BattleScreen.MenuType.Magic)
                 {
                     if (targetingTeam)
-                        targeted_enemy = BattleScreen.teamSprites[BattleScreen.TargetedTeam];
+                        target = BattleScreen.teamSprites[BattleScreen.TargetedTeam];
                     else
-                        targeted_enemy = BattleScreen.monsterSprites[BattleScreen.TargetedEnemy];
+                        target = BattleScreen.monsterSprites[BattleScreen.TargetedEnemy];
 
-                    objB = BattleScreen.battleMagicMenuScreen.MenuItems[BattleScreen.battleMagicMenuScreen.Menu.SelectedIndex].Split('^')[0];
+                    moveName = BattleScreen.battleMagicMenuScreen.MenuItems[BattleScreen.battleMagicMenuScreen.Menu.SelectedIndex].Split('^')[0];
                     // Same revival rule as for items, with no inventory change.
-                    if (GameInfo.RevivalFraction(objB) != 0 && targeted_enemy.HP > 0)
+                    if (GameInfo.RevivalFraction(moveName) != 0 && target.HP > 0)
                         allowed = false;
                     else
-                        BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Magic|" + objB, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], targeted_enemy));
+                        BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Magic|" + moveName, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], target));
                 }
                 else if (BattleScreen.PrevStatus == BattleScreen.MenuType.Skill)
                 {
                     if (targetingTeam)
-                        targeted_enemy = BattleScreen.teamSprites[BattleScreen.TargetedTeam];
+                        target = BattleScreen.teamSprites[BattleScreen.TargetedTeam];
                     else
-                        targeted_enemy = BattleScreen.monsterSprites[BattleScreen.TargetedEnemy];
+                        target = BattleScreen.monsterSprites[BattleScreen.TargetedEnemy];
 
-                    objB = BattleScreen.battleSkillMenuScreen.MenuItems[BattleScreen.battleSkillMenuScreen.Menu.SelectedIndex].Split('^')[0];
-                    if (GameInfo.RevivalFraction(objB) != 0 && targeted_enemy.HP > 0)
+                    moveName = BattleScreen.battleSkillMenuScreen.MenuItems[BattleScreen.battleSkillMenuScreen.Menu.SelectedIndex].Split('^')[0];
+                    if (GameInfo.RevivalFraction(moveName) != 0 && target.HP > 0)
                         allowed = false;
                     else
-                        BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Skill|"+objB, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], targeted_enemy));
+                        BattleScreen.MoveList.Push(new Tuple3<string, Sprite, Sprite>("Skill|"+moveName, BattleScreen.teamSprites[BattleScreen.CurrentTeamTurn], target));
                 }
 
                 //if selection valid, proceed with game
@@ -283,8 +283,6 @@ namespace test.MenuScreens
             //back out one menu
             else if(InputManager.KeyReleased(Keys.G) || InputManager.ButtonReleased(LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One), Buttons.X))
             {
-                int hold = BattleScreen.TargetedEnemy;
-                hold = BattleScreen.TargetedTeam;
                 // Returns to whichever submenu opened this one. The attack cursor always returns
                 // to the action menu instead.
                 BattleScreen.MenuStatus = BattleScreen.PrevStatus;
@@ -297,16 +295,14 @@ namespace test.MenuScreens
         /// </summary>
         public override void DrawMenu()
         {
-            IndexOutOfRangeException e;
             if (!targetingTeam)
             {
                 try
                 {
                     Game1.spriteBatch.Draw(battlePointerTexture, new Vector2(BattleScreen.monsterSprites[BattleScreen.TargetedEnemy].Position.X - battlePointerTexture.Width, BattleScreen.monsterSprites[BattleScreen.TargetedEnemy].Position.Y - battlePointerTexture.Height), Color.White);
                 }
-                catch (IndexOutOfRangeException exc)
+                catch (IndexOutOfRangeException)
                 {
-                    e = exc;
                 }
             }
             else
@@ -315,9 +311,8 @@ namespace test.MenuScreens
                 {
                     Game1.spriteBatch.Draw(battlePointerTexture, new Vector2(BattleScreen.teamSprites[BattleScreen.TargetedTeam].Position.X - battlePointerTexture.Width, BattleScreen.teamSprites[BattleScreen.TargetedTeam].Position.Y - battlePointerTexture.Height), Color.White);
                 }
-                catch (IndexOutOfRangeException exc)
+                catch (IndexOutOfRangeException)
                 {
-                    e = exc;
                 }
             }
         }

@@ -23,12 +23,12 @@ namespace test.MenuScreens
         private Rectangle itemWindow;
         private Game1 gameRef;
 
-        string n;
+        string selectedMagic;
 
         public string SelectedMagic
         {
-            set { n = value; }
-            get { return n; }
+            set { selectedMagic = value; }
+            get { return selectedMagic; }
         }
 
         public MagicMenuScreen(ContentManager Content, Game1 gameRef)

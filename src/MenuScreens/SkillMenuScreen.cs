@@ -36,7 +36,7 @@ namespace test.MenuScreens
             spriteFont = Content.Load<SpriteFont>("Fonts/dialogueFont");
             menu = new ItemMenuComponent(spriteFont, 2, 12, 2, "MenuUsable");
             borderTexture = Content.Load<Texture2D>("Backgrounds/descBG");
-            itemWindow = new Rectangle(0, 0, (int)GameMenuScreen.width, (int)GameMenuScreen.height);
+            itemWindow = new Rectangle(0, 0, GameMenuScreen.width, GameMenuScreen.height);
             this.gameRef = gameRef;
         }
 

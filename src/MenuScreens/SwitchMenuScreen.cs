@@ -71,7 +71,7 @@ namespace test.MenuScreens
         public override void LoadMenu()
         {
             menu.Highlight = true;
-            menuPosition.X = (int)(TileEngine.Engine.ViewportWidth / 7);
+            menuPosition.X = TileEngine.Engine.ViewportWidth / 7;
             menuPosition.Y = (int)(0.1 * TileEngine.Engine.ViewportHeight);
             menu.SetMenuItems(menuItems);
             menu.SetPosition(menuPosition);
