@@ -223,10 +223,10 @@ namespace test.GameScreens
             windowTexture = new Texture2D(GameRef.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
             windowTexture.SetData(new Color[] { new Color(0, 0, 0, 125) });
 
-            List<XMLContentShared.MoveData> moveList = Content.Load<List<MoveData>>(@"XMLContent\MoveList");
+            List<MoveData> moveDataList = Content.Load<List<MoveData>>(@"XMLContent\MoveList");
             List<AnimationData> animationList = Content.Load<List<AnimationData>>(@"XMLContent\AnimationInfo");
 
-            foreach (MoveData md in moveList)
+            foreach (MoveData md in moveDataList)
             {
                 // Dictionary.Add throws if MoveList contains the same move name twice. Each entry
                 // maps to a tuple of animation, effect and sound.
@@ -235,7 +235,7 @@ namespace test.GameScreens
 
             foreach (AnimationData ad in animationList)
             {
-                animationDictionary.Add(ad.Name, new Tuple<String, int> (ad.Name, (int) ad.NumFrames));
+                animationDictionary.Add(ad.Name, new Tuple<String, int> (ad.Name, ad.NumFrames));
             }
 
             spriteFont = Content.Load<SpriteFont>(@"Fonts\dialogueFont");
@@ -270,12 +270,12 @@ namespace test.GameScreens
         /// </summary>
         private void LoadMenuScreens()
         {
-            actionMenuScreen = new MenuScreens.ActionMenuScreen(base.Game.Content, GameRef);
-            chooseMenuScreen = new MenuScreens.ChooseMenuScreen(base.Game.Content, GameRef);
-            battleEndMenuScreen = new MenuScreens.BattleEndMenuScreen(base.Game.Content, GameRef);
-            battleItemMenuScreen = new MenuScreens.BattleItemMenuScreen(base.Game.Content, GameRef);
-            battleMagicMenuScreen = new MenuScreens.BattleMagicMenuScreen(base.Game.Content, GameRef);
-            battleSkillMenuScreen = new MenuScreens.BattleSkillMenuScreen(base.Game.Content, GameRef);
+            actionMenuScreen = new MenuScreens.ActionMenuScreen(Game.Content, GameRef);
+            chooseMenuScreen = new MenuScreens.ChooseMenuScreen(Game.Content, GameRef);
+            battleEndMenuScreen = new MenuScreens.BattleEndMenuScreen(Game.Content, GameRef);
+            battleItemMenuScreen = new MenuScreens.BattleItemMenuScreen(Game.Content, GameRef);
+            battleMagicMenuScreen = new MenuScreens.BattleMagicMenuScreen(Game.Content, GameRef);
+            battleSkillMenuScreen = new MenuScreens.BattleSkillMenuScreen(Game.Content, GameRef);
 
             menuScreens = new List<MenuScreens.MenuScreen>();
             menuScreens.Add(actionMenuScreen);
@@ -1229,7 +1229,7 @@ namespace test.GameScreens
                     // Status boxes start at 20% of the viewport width and are INFOSPACING (200
                     // pixels) apart. Example: the third member's box starts at 0.2 x width + 400.
                     Vector2 infoPosition = new Vector2((int)(TileEngine.Engine.ViewportWidth * 0.2 + (i * INFOSPACING)), (int)(height - (height * 0.27)));
-                    String info = p.Value.returnBattleStatus();
+                    String statusText = p.Value.returnBattleStatus();
 
                     //Actual box information.
                     charInfoWindow.Height = (int)(TileEngine.Engine.ViewportHeight * 0.16);
@@ -1240,9 +1240,9 @@ namespace test.GameScreens
                     Game1.spriteBatch.Draw(windowTexture, charInfoWindow, Color.White);
 
 
-                    Game1.spriteBatch.DrawString(spriteFont, info.Replace("Alan", GamePlayScreen.HERO_NAME),
+                    Game1.spriteBatch.DrawString(spriteFont, statusText.Replace("Alan", GamePlayScreen.HERO_NAME),
                         new Vector2(infoPosition.X,
-                                    (int)(infoPosition.Y + ((height / 10) - (spriteFont.MeasureString(info).Y / 2)))), Color.White);
+                                    (int)(infoPosition.Y + ((height / 10) - (spriteFont.MeasureString(statusText).Y / 2)))), Color.White);
 
                     i++;
                 }

@@ -17,7 +17,7 @@ namespace test.GameScreens
         /// is the one used to leave the screen.
         /// </summary>
         public static GameComponents.ScreenManager manager;
-        private Microsoft.Xna.Framework.Game game;
+        private Game game;
         private SpriteFont spriteFont;
         private Vector2 stringPos;
 
@@ -29,12 +29,12 @@ namespace test.GameScreens
         /// <summary>
         /// Constructor.
         /// </summary>
-        public CreditsScreen(Microsoft.Xna.Framework.Game game, GameComponents.ScreenManager screenManager) : base(game)
+        public CreditsScreen(Game game, GameComponents.ScreenManager screenManager) : base(game)
         {
             this.game = game;
             // Uses the game's own content manager, so the font loaded here is cached with the rest
             // of the game content.
-            this.Content = base.Game.Content;
+            this.Content = Game.Content;
             CreditsScreen.manager = screenManager;
             stringPos = Vector2.Zero;
             // The string is drawn with a single DrawString call, and each "\r\n" starts a new

@@ -48,7 +48,7 @@ namespace test.GameScreens
         public SaveLoadScreen(Game game, ScreenManager manager)
             : base(game)
         {
-            Content = base.Game.Content;
+            Content = Game.Content;
             this.manager = manager;
             partySlotInfo = new List<List<string>>();
             portraitTextureDict = new Dictionary<string, Texture2D>();
@@ -104,20 +104,6 @@ namespace test.GameScreens
                         InputManager.ButtonReleased(LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One), Buttons.A))
                     {
                         Game1.audioManager.PlayPositiveSound();
-                        string slot = "";
-                        switch (menu.SelectedIndex)
-                        {
-                            case 0:
-                                slot = Global.slot1;
-                                break;
-                            case 1:
-                                slot = Global.slot2;
-                                break;
-                            case 2:
-                                slot = Global.slot3;
-                                break;
-                        }
-
                         if (SaveContext)
                         {
                             GameRef.gamePlayScreen.TriggerSave(menu.SelectedIndex);
@@ -137,7 +123,7 @@ namespace test.GameScreens
                                 // its first-time startup over the loaded game; from the in-game
                                 // menu, its selection is reset instead.
                                 if (!StartScreenContext)
-                                    (GameMenuScreen.mainMenuScreen).Menu.SelectedIndex = 0;
+                                    GameMenuScreen.mainMenuScreen.Menu.SelectedIndex = 0;
                                 else
                                     GameRef.gamePlayScreen.RanOnce = true;
 

@@ -47,7 +47,7 @@ namespace test.GameScreens
 
         public StartScreen(Game game, ScreenManager manager) : base(game)
         {
-            Content = base.Game.Content;
+            Content = Game.Content;
             this.manager = manager;
             startPressed = false;
         }
@@ -56,7 +56,7 @@ namespace test.GameScreens
         {
             spriteFont = Content.Load<SpriteFont>(@"Fonts\startFont");
             menu = new MenuComponent(spriteFont,0);
-            Vector2 menuPosition = new Vector2((float)(Engine.ViewportWidth / 4), (float)(Engine.ViewportHeight / 2));
+            Vector2 menuPosition = new Vector2(Engine.ViewportWidth / 4, Engine.ViewportHeight / 2);
             menu.SetPosition(menuPosition);
             menu.NormalColor = Color.Black;
             menu.HiliteColor = Color.DarkBlue;
@@ -71,7 +71,7 @@ namespace test.GameScreens
             if(startPressed)
             {
                 // The items are set again on every frame while the menu is shown.
-                menu.SetMenuItems(menuItems.ToList<String>());
+                menu.SetMenuItems(menuItems.ToList());
                 if(DeviceReady)
                 {
                     if(InputManager.KeyReleased(Keys.Enter) || InputManager.ButtonReleased(LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One), Buttons.A))
